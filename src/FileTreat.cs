@@ -180,14 +180,14 @@ namespace MPlayer_FormVer
             var source = Path.GetFullPath(sourcDir_);
             var destination = Path.GetFullPath(destiDir_);
 
-            // 比較するパス文字の終端チェック\がついてない場合はつける
-            if (source.Last() != '\\')
+            // 比較するパス文字の終端チェック 区切り文字がついてない場合はつける
+            if (source.Last() != Path.DirectorySeparatorChar)
             {
-                source += "\\";
+                source += Path.DirectorySeparatorChar;
             }
-            if (destination.Last() != '\\')
+            if (destination.Last() != Path.DirectorySeparatorChar)
             {
-                destination += "\\";
+                destination += Path.DirectorySeparatorChar;
             }
 
             return newFilePath.Replace(source, destination);

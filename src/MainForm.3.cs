@@ -90,6 +90,16 @@ namespace MPlayer_FormVer
             WM_SHNOTIFY = 0x0401
             , WM_DEVICECHANGE = 0x219
         }
+
+        [DllImport("shell32.dll", SetLastError = true)]
+        private static extern uint SHChangeNotifyRegister(IntPtr hWnd, SHCNF fSources, SHCNE fEvents, uint wMsg, int cEntries, ref SHChangeNotifyEntry pFsne);
+
+        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool SHGetPathFromIDList(IntPtr pidl, StringBuilder pszPath);
+
+        [DllImport("mpr.dll", CharSet = CharSet.Unicode)]
+        private static extern int WNetGetConnection(string lpLocalName, StringBuilder lpRemoteName, ref int lpnLength);
         #endregion
         #region Member variables
         /// <summary>
@@ -698,7 +708,7 @@ namespace MPlayer_FormVer
                     jpg.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);
                     stream.Seek(0, SeekOrigin.Begin);
                     {
-                        exifProperty = (System.Drawing.Image.FromStream(stream)).PropertyItems[0];
+                        exifProperty = (System.Drawing.Imaging.PropertyItem)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(System.Drawing.Imaging.PropertyItem));
                     }
                 }
 

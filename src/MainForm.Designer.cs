@@ -3,6 +3,26 @@ namespace MPlayer_FormVer
     public partial class MainForm : System.Windows.Forms.Form, System.Windows.Forms.IMessageFilter
     {
 		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.IContainer components = null;
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		/// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		#region Windows Form Designer generated code
+
+		/// <summary>
         /// Required method for Designer support - do not modify
         /// the contents of this method with the code editor.
         /// </summary>
@@ -1341,6 +1361,8 @@ namespace MPlayer_FormVer
 			this.MinimumSize = new System.Drawing.Size(1024, 650);
 			this.Name = "MainForm";
 			this.Text = "Viewer";
+			this.Activated += new System.EventHandler(this.MainForm_Activated);
+			this.Deactivate += new System.EventHandler(this.MainForm_Deactivate);
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
 			this.Load += new System.EventHandler(this.MainForm_Load);
 			this.Shown += new System.EventHandler(this.MainForm_Shown);
@@ -1371,5 +1393,94 @@ namespace MPlayer_FormVer
 			this.PerformLayout();
 
         }
+
+		#endregion
+
+		private System.Windows.Forms.ComboBox comboBox_Drives;
+		private System.Windows.Forms.MenuStrip menuStrip;
+		private System.Windows.Forms.ToolStripMenuItem fileMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem seleDirMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem exportKmzMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem deleteMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem protectMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem backupMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem exitAppMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem displayMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem languageMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem jpMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem enMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem deMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem frMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem esMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem neMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem ptMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem itMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem ruMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem huMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem plMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem czMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem svMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem fiMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem nbMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem speedUnitMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem kmhMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem mphMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem settingMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem recorderSettingMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem helpMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem versionMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem PosALLMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem posCTMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem PosTLMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem PosTRMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem PosBLMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem PosBRMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem PosManualMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem flipMenuItem;
+		private System.Windows.Forms.FolderBrowserDialog folderDialog;
+		private System.Windows.Forms.StatusStrip statusStrip1;
+		private System.Windows.Forms.ToolStripStatusLabel labelFileName;
+		private System.Windows.Forms.ToolStripStatusLabel labelDCFNo;
+		private System.Windows.Forms.Panel panel_LeftRegion;
+		private System.Windows.Forms.Panel panel_CtrlButton;
+		private MPlayer_FormVer.OrginalButton button_Prev;
+		private MPlayer_FormVer.OrginalButton button_Stop;
+		private MPlayer_FormVer.OrginalButton button_Play;
+		private System.Windows.Forms.Panel panel1;
+		private MPlayer_FormVer.OrginalButton buttonPinP;
+		private MPlayer_FormVer.OrginalButton ButtonFrontRear;
+		private TrackBarCustom.FakeTrackBar trackBarPlayPosition;
+		private System.Windows.Forms.Label labelTimeDisplay;
+		private MPlayer_FormVer.OrginalButton buttonSpeed;
+		private MPlayer_FormVer.OrginalButton buttonBwd;
+		private MPlayer_FormVer.OrginalButton button_Vol;
+		private MPlayer_FormVer.OrginalButton buttonFwd;
+		private MPlayer_FormVer.OrginalButton button_Capt;
+		private MPlayer_FormVer.OrginalButton button_Next;
+		private System.Windows.Forms.Label label_PlayState;
+		private System.Windows.Forms.Panel panel_MediaPlayer;
+		private System.Windows.Forms.Panel panelChart;
+		private System.Windows.Forms.Label labelGZInfo;
+		private System.Windows.Forms.Label labelSpeedInfo;
+		private System.Windows.Forms.Label labelGYInfo;
+		private System.Windows.Forms.Label labelGXInfo;
+		private System.Windows.Forms.PictureBox lineOnChart;
+		private System.Windows.Forms.DataVisualization.Charting.Chart chartAccel;
+		private System.Windows.Forms.PictureBox picBoxSpeedMeter;
+		private System.Windows.Forms.Panel panelBottomRegion;
+		private System.Windows.Forms.Splitter splitter2;
+		private System.Windows.Forms.Panel panelScope;
+		private System.Windows.Forms.Button buttonScale;
+		private System.Windows.Forms.PictureBox picboxScope;
+		private System.Windows.Forms.Splitter splitter1;
+		private System.Windows.Forms.Panel panelSpeedMeter;
+		private System.Windows.Forms.ToolTip toolTipPlayPos;
+		private System.Windows.Forms.Panel panelButtonMap;
+		private MPlayer_FormVer.OrginalButton buttonShowMap;
+		private System.Windows.Forms.Splitter splitterButtonMap;
+		private System.Windows.Forms.Panel panel2;
+		private System.Windows.Forms.Panel panelTitlelist;
+		private System.Windows.Forms.Splitter splitterMap;
+		private System.Windows.Forms.Panel panelMap;
     }
 }

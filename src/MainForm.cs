@@ -31,6 +31,47 @@ namespace MPlayer_FormVer
     {
         FileVersionInfo version = System.Diagnostics.FileVersionInfo.GetVersionInfo(Application.ExecutablePath);
 
+        #region fields
+
+        private static MainForm mainForm;
+        private static LogWriter log;
+        private bool busy;
+        private XmlParser.Settings settings;
+        private VideoStillLists dcfLists;
+        private FileTreat fileTreat;
+        private DataCreate dataCreate;
+        private List<LocationDataSet> initLocationDatas;
+        private List<LocationDataSet> locationDataList;
+        private List<ChartDataSet> chartDataList;
+        private LOCATIONDATA[] locationData;
+        private CHARTDATA[] chartData;
+        private VIDEOP player;
+        private PlayListWindow playlistWindow;
+        private PictureWindow picWindow;
+        private PictureWindow fullPicWindow;
+        private MapWindow mapWindow;
+        private string baseFolder;
+        private double mediaLength;
+        private int multiply;
+        private double centerRateX;
+        private double centerRateY;
+        private ScreenState screenState;
+        private bool trackBarIsAuto;
+        private string previousFilePath;
+        private double playbackSpeed;
+        private System.Windows.Forms.Timer sliderTimer;
+        private double scopeMaxValue;
+        private Bitmap[] speedMeterBmps;
+        private Bitmap speedNeedleBmp;
+        private Point dragPoint;
+
+        /// <summary>
+        /// スキップボタンで移動する秒数
+        /// </summary>
+        private const double SKIP_SECONDS = 5d;
+
+        #endregion
+
         #region constructor
 
         public MainForm(string locale = null)
@@ -295,33 +336,7 @@ namespace MPlayer_FormVer
                     player.PlayerScreen = VIDEOP.PLAYERSCREEN.SINGLE;
                     flipMenuItem.Enabled = false;
                 }
-                switch (player.PlayerScreen)
-                {
-                    case VIDEOP.PLAYERSCREEN.FRONT:
-                        ButtonFrontRear.BackgroundImage = ButtonFrontRear.NormalBackGroundImage = Resources.bt_CamFront;
-                        ButtonFrontRear.PressedBackGroundImage = Resources.bt_CamFront_press;
-                        buttonPinP.BackgroundImage = buttonPinP.NormalBackGroundImage = Resources.bt_PipOn;
-                        buttonPinP.PressedBackGroundImage = Resources.bt_PipOn_press;
-                        break;
-                    case VIDEOP.PLAYERSCREEN.REAR:
-                        ButtonFrontRear.BackgroundImage = ButtonFrontRear.NormalBackGroundImage = Resources.bt_CamRear;
-                        ButtonFrontRear.PressedBackGroundImage = Resources.bt_CamRear_press;
-                        buttonPinP.BackgroundImage = buttonPinP.NormalBackGroundImage = Resources.bt_PipOn;
-                        buttonPinP.PressedBackGroundImage = Resources.bt_PipOn_press;
-                        break;
-                    case VIDEOP.PLAYERSCREEN.SINGLE:
-                        ButtonFrontRear.BackgroundImage = ButtonFrontRear.NormalBackGroundImage = Resources.bt_CamFront;
-                        ButtonFrontRear.PressedBackGroundImage = Resources.bt_CamFront_press;
-                        buttonPinP.BackgroundImage = buttonPinP.NormalBackGroundImage = Resources.bt_PipOff;
-                        buttonPinP.PressedBackGroundImage = Resources.bt_PipOff_press;
-                        break;
-                    case VIDEOP.PLAYERSCREEN.PINP:
-                        ButtonFrontRear.BackgroundImage = ButtonFrontRear.NormalBackGroundImage = Resources.bt_CamRear;
-                        ButtonFrontRear.PressedBackGroundImage = Resources.bt_CamRear_press;
-                        buttonPinP.BackgroundImage = buttonPinP.NormalBackGroundImage = Resources.bt_PipOff;
-                        buttonPinP.PressedBackGroundImage = Resources.bt_PipOff_press;
-                        break;
-                }
+                ChangeScreenButtonImage();
                 ButtonFrontRear.Enabled = false;
                 buttonPinP.Enabled = false;
                 Log.Write("Media Palyer setting OK");
@@ -413,6 +428,597 @@ namespace MPlayer_FormVer
                 player.MoveEnd(this);
             };
         }
+        #endregion
+
+        /// <summary>
+        /// 表示画面に合わせて前後カメラ・PinP ボタンの画像を切り替える
+        /// </summary>
+        private void ChangeScreenButtonImage()
+        {
+            switch (player.PlayerScreen)
+            {
+                case VIDEOP.PLAYERSCREEN.FRONT:
+                    ButtonFrontRear.BackgroundImage = ButtonFrontRear.NormalBackGroundImage = Resources.bt_CamFront;
+                    ButtonFrontRear.PressedBackGroundImage = Resources.bt_CamFront_press;
+                    buttonPinP.BackgroundImage = buttonPinP.NormalBackGroundImage = Resources.bt_PipOn;
+                    buttonPinP.PressedBackGroundImage = Resources.bt_PipOn_press;
+                    break;
+                case VIDEOP.PLAYERSCREEN.REAR:
+                    ButtonFrontRear.BackgroundImage = ButtonFrontRear.NormalBackGroundImage = Resources.bt_CamRear;
+                    ButtonFrontRear.PressedBackGroundImage = Resources.bt_CamRear_press;
+                    buttonPinP.BackgroundImage = buttonPinP.NormalBackGroundImage = Resources.bt_PipOn;
+                    buttonPinP.PressedBackGroundImage = Resources.bt_PipOn_press;
+                    break;
+                case VIDEOP.PLAYERSCREEN.FRONT_REAR:
+                case VIDEOP.PLAYERSCREEN.SINGLE:
+                    ButtonFrontRear.BackgroundImage = ButtonFrontRear.NormalBackGroundImage = Resources.bt_CamFront;
+                    ButtonFrontRear.PressedBackGroundImage = Resources.bt_CamFront_press;
+                    buttonPinP.BackgroundImage = buttonPinP.NormalBackGroundImage = Resources.bt_PipOff;
+                    buttonPinP.PressedBackGroundImage = Resources.bt_PipOff_press;
+                    break;
+                case VIDEOP.PLAYERSCREEN.PINP:
+                    ButtonFrontRear.BackgroundImage = ButtonFrontRear.NormalBackGroundImage = Resources.bt_CamRear;
+                    ButtonFrontRear.PressedBackGroundImage = Resources.bt_CamRear_press;
+                    buttonPinP.BackgroundImage = buttonPinP.NormalBackGroundImage = Resources.bt_PipOff;
+                    buttonPinP.PressedBackGroundImage = Resources.bt_PipOff_press;
+                    break;
+            }
+        }
+
+        #region Form events
+
+        private void MainForm_Load(object sender, EventArgs e)
+        {
+            GetRemovalDrives();
+            ChangeScreenSetting(PosALLMenuItem);
+            WMP_StatusChange(null, null);
+        }
+
+        private void MainForm_Shown(object sender, EventArgs e)
+        {
+            DrawSpeedMeter(0d);
+            DrawScope(-1);
+        }
+
+        private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            CtrlTimer(TimerActions.TIMER_STOP);
+            player.Stop();
+            new XmlParser().WriteXml(settings);
+            Log.Write("Application closing");
+        }
+
+        private void MainForm_Move_or_Resize(object sender, EventArgs e)
+        {
+            Panel_MediaPlayer_SizeChanged(sender, e);
+        }
+
+        private void Panel_MediaPlayer_SizeChanged(object sender, EventArgs e)
+        {
+            // InitializeComponent 中はプレイヤー未生成
+            if (player == null || picWindow == null)
+            {
+                return;
+            }
+            player.SetDrawPosition();
+            picWindow.SetDrawPosition();
+        }
+
+        private void Picwindow_VisibleChanged(object sender, EventArgs e)
+        {
+            // 静止画表示中は動画用の操作を無効にする
+            button_Capt.Enabled = trackBarPlayPosition.Enabled = !picWindow.Visible;
+        }
+
+        private void Panel_DragEnter(object sender, DragEventArgs e)
+        {
+            e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None;
+        }
+
+        private void Panel_DragDrop(object sender, DragEventArgs e)
+        {
+            string[] paths = e.Data.GetData(DataFormats.FileDrop) as string[];
+            if (paths == null || paths.Length == 0 || !Directory.Exists(paths[0]))
+            {
+                return;
+            }
+            string folder = Path.GetFileName(paths[0]) == "DCIM" ? Path.GetDirectoryName(paths[0]) : paths[0];
+            comboBox_Drives.SelectedIndex = -1;
+            Log.Write("フォルダ{0}をドロップ", folder);
+            RefreshPlayList(folder);
+        }
+
+        /// <summary>
+        /// メッセージフィルタ：手動ズーム時のホイールによる拡大率変更とドラッグによる表示位置の移動
+        /// </summary>
+        public bool PreFilterMessage(ref Message m)
+        {
+            const int WM_MOUSEMOVE = 0x0200, WM_LBUTTONDOWN = 0x0201, WM_LBUTTONUP = 0x0202, WM_MOUSEWHEEL = 0x020A;
+            if (screenState != ScreenState.MANUAL || player == null
+                || !panel_MediaPlayer.RectangleToScreen(panel_MediaPlayer.ClientRectangle).Contains(Cursor.Position))
+            {
+                return false;
+            }
+            switch (m.Msg)
+            {
+                case WM_MOUSEWHEEL:
+                    int delta = (short)(((long)m.WParam >> 16) & 0xFFFF);
+                    SetMediaPlayerMultiply((int)DataTrans.UlBound(multiply + Math.Sign(delta), 1, 5));
+                    SetMediaPlayerViewPoint(centerRateX, centerRateY);
+                    return true;
+                case WM_LBUTTONDOWN:
+                    dragPoint = Cursor.Position;
+                    return false;
+                case WM_MOUSEMOVE:
+                    if (MouseButtons == MouseButtons.Left && multiply > 1)
+                    {
+                        Point p = Cursor.Position;
+                        SetMediaPlayerViewPoint(centerRateX - (double)(p.X - dragPoint.X) / panel_MediaPlayer.Width / multiply,
+                            centerRateY - (double)(p.Y - dragPoint.Y) / panel_MediaPlayer.Height / multiply);
+                        dragPoint = p;
+                    }
+                    return false;
+                case WM_LBUTTONUP:
+                    return false;
+            }
+            return false;
+        }
+
+        #endregion
+
+        #region Menu events
+
+        private void SelectDirMenuItem_Click(object sender, EventArgs e)
+        {
+            ShowFolderDialog();
+        }
+
+        private void ComboBox_Drives_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (comboBox_Drives.SelectedIndex < 0 || comboBox_Drives.Text.Length < 2)
+            {
+                return;
+            }
+            string drive = comboBox_Drives.Text.Substring(0, 2) + Path.DirectorySeparatorChar;
+            if (FileTreat.IsDriveReady(drive))
+            {
+                Log.Write("ドライブ{0}を選択", drive);
+                RefreshPlayList(drive);
+            }
+        }
+
+        private void BackupMenuItem_Click(object sender, EventArgs e)
+        {
+            ShowBackupWindow();
+        }
+
+        private void ExportKmzMenuItem_Click(object sender, EventArgs e)
+        {
+            ExportToKmz();
+        }
+
+        /// <summary>
+        /// 再生中の記録（前・後カメラ動画と情報ファイル）を削除し、フォルダを読み直す
+        /// </summary>
+        private void DeleteMenuItem_Click(object sender, EventArgs e)
+        {
+            List<string> files = GetCurrentRecordFiles();
+            if (files.Count == 0)
+            {
+                MessageBox.Show(Resources.STRING_ERROR_NO_DATA_LOADED);
+                return;
+            }
+            if (MessageBox.Show(Resources.STRING_MENU_DELETE + Environment.NewLine + files[0], Resources.STRING_COMFIRM, MessageBoxButtons.YesNo) != DialogResult.Yes)
+            {
+                return;
+            }
+            Button_Stop_Click(null, null);
+            player.ClearPlayList();
+            foreach (string file in files)
+            {
+                File.SetAttributes(file, FileAttributes.Normal);
+                File.Delete(file);
+                Log.Write("{0}を削除", file);
+            }
+            RefreshPlayList(baseFolder);
+        }
+
+        /// <summary>
+        /// 再生中の記録（前・後カメラ動画と情報ファイル）を読み取り専用にして保護する
+        /// </summary>
+        private void ProtectMenuItem_Click(object sender, EventArgs e)
+        {
+            List<string> files = GetCurrentRecordFiles();
+            if (files.Count == 0)
+            {
+                MessageBox.Show(Resources.STRING_ERROR_NO_DATA_LOADED);
+                return;
+            }
+            foreach (string file in files)
+            {
+                File.SetAttributes(file, File.GetAttributes(file) | FileAttributes.ReadOnly);
+                Log.Write("{0}を保護", file);
+            }
+        }
+
+        /// <summary>
+        /// 再生中の記録のファイル群（存在するもののみ）
+        /// </summary>
+        private List<string> GetCurrentRecordFiles()
+        {
+            List<string> files = new List<string>();
+            if (player.CurrentIndex < 0 || !dcfLists.Videos.ContainsKey(player.FilePath[0]))
+            {
+                return files;
+            }
+            foreach (string file in new string[] { player.FilePath[0], player.FilePath[1], dcfLists.Videos[player.FilePath[0]].InfoFilePath })
+            {
+                if (!string.IsNullOrEmpty(file) && File.Exists(file))
+                {
+                    files.Add(file);
+                }
+            }
+            return files;
+        }
+
+        private void ExitAppMenuItem_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        private void RecorderSettingMenuItem_Click(object sender, EventArgs e)
+        {
+            if (string.IsNullOrEmpty(baseFolder))
+            {
+                MessageBox.Show(Resources.STRING_ERROR_NO_DATA_LOADED);
+                return;
+            }
+            using (SettingWindow settingWindow = new SettingWindow(baseFolder))
+            {
+                settingWindow.ShowDialog(this);
+            }
+        }
+
+        private void VersionMenuItem_Click(object sender, EventArgs e)
+        {
+            MessageBox.Show(Resources.STRING_APPNAME + Environment.NewLine + "Version " + Version.FileVersion, Resources.STRING_MENU_ABOUT_APP);
+        }
+
+        /// <summary>
+        /// 言語メニューとカルチャ名
+        /// </summary>
+        private Dictionary<ToolStripMenuItem, string> LanguageMenuItems
+        {
+            get
+            {
+                return new Dictionary<ToolStripMenuItem, string>()
+                {
+                    { jpMenuItem, "ja-JP" }, { enMenuItem, "en-US" }, { deMenuItem, "de-DE" }, { frMenuItem, "fr-FR" },
+                    { esMenuItem, "es-ES" }, { neMenuItem, "nl-NL" }, { ptMenuItem, "pt-PT" }, { itMenuItem, "it-IT" },
+                    { ruMenuItem, "ru-RU" }, { huMenuItem, "hu-HU" }, { plMenuItem, "pl-PL" }, { czMenuItem, "cs-CZ" },
+                    { svMenuItem, "sv-SE" }, { fiMenuItem, "fi-FI" }, { nbMenuItem, "nb-NO" }
+                };
+            }
+        }
+
+        private void LanguageMenuItem_Click(object sender, EventArgs e)
+        {
+            if (SetLanguage(LanguageMenuItems[(ToolStripMenuItem)sender]))
+            {
+                RestartApp();
+            }
+        }
+
+        private void JpMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void EnMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void DeMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void FrMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void EsMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void NeMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void PtMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void ItMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void RuMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void HuMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void PlMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void CzMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void SvMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void FiMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+        private void NbMenuItem_Click(object sender, EventArgs e) { LanguageMenuItem_Click(sender, e); }
+
+        private void LanguageMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            string current = Thread.CurrentThread.CurrentUICulture.Name;
+            foreach (KeyValuePair<ToolStripMenuItem, string> item in LanguageMenuItems)
+            {
+                item.Key.Checked = item.Value == current;
+            }
+        }
+
+        private void KmhMenuItem_Click(object sender, EventArgs e)
+        {
+            if (Settings.SpeedUnit && SetSpeedUnit(0))
+            {
+                RestartApp();
+            }
+        }
+
+        private void MphMenuItem_Click(object sender, EventArgs e)
+        {
+            if (!Settings.SpeedUnit && SetSpeedUnit(1))
+            {
+                RestartApp();
+            }
+        }
+
+        private void SpeedUnitMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            kmhMenuItem.Checked = !Settings.SpeedUnit;
+            mphMenuItem.Checked = Settings.SpeedUnit;
+        }
+
+        private void PosALLMenuItem_Click(object sender, EventArgs e) { ChangeScreenSetting(sender); }
+        private void PosCTMenuItem_Click(object sender, EventArgs e) { ChangeScreenSetting(sender); }
+        private void PosTLMenuItem_Click(object sender, EventArgs e) { ChangeScreenSetting(sender); }
+        private void PosTRMenuItem_Click(object sender, EventArgs e) { ChangeScreenSetting(sender); }
+        private void PosBLMenuItem_Click(object sender, EventArgs e) { ChangeScreenSetting(sender); }
+        private void PosBRMenuItem_Click(object sender, EventArgs e) { ChangeScreenSetting(sender); }
+        private void PosManualMenuItem_Click(object sender, EventArgs e) { ChangeScreenSetting(sender); }
+
+        /// <summary>
+        /// 映像を左右反転する
+        /// </summary>
+        private void FlipMenuItem_Click(object sender, EventArgs e)
+        {
+            flipMenuItem.Checked = player.Flip = picWindow.Flip = !player.Flip;
+            player.SetDrawPosition();
+            picWindow.SetDrawPosition();
+        }
+
+        #endregion
+
+        #region Button events
+
+        private void Button_Play_Click(object sender, EventArgs e)
+        {
+            if (player.PlayState == VIDEOP.PLAYSTATE.Playing)
+            {
+                player.Pause();
+                return;
+            }
+            playlistWindow.ExitToNormalMode();
+            player.Play();
+        }
+
+        private void Button_Stop_Click(object sender, EventArgs e)
+        {
+            player.Stop();
+            trackBarPlayPosition.Value = 0;
+            MoveLineOnChartPosition(-1);
+        }
+
+        private void Button_Prev_Click(object sender, EventArgs e)
+        {
+            PlayPrev();
+        }
+
+        private void Button_Next_Click(object sender, EventArgs e)
+        {
+            PlayNext();
+        }
+
+        private void ButtonBwd_Click(object sender, EventArgs e)
+        {
+            player.PlayPosition = Math.Max(0d, player.PlayPosition - SKIP_SECONDS);
+        }
+
+        private void ButtonFwd_Click(object sender, EventArgs e)
+        {
+            player.PlayPosition = Math.Min(mediaLength, player.PlayPosition + SKIP_SECONDS);
+        }
+
+        /// <summary>
+        /// 再生速度を 1 → 2 → 4 → 0.5 倍の順に切り替える
+        /// </summary>
+        private void ButtonSpeed_Click(object sender, EventArgs e)
+        {
+            ChangePlaySpeedSetting(playbackSpeed >= 4d ? 0.5d : playbackSpeed * 2d);
+            LimitSpeed();
+            ShowPlaySpeed();
+        }
+
+        private void ButtonSpeed_MouseDown(object sender, MouseEventArgs e)
+        {
+            buttonSpeed.ForeColor = Color.Gray;
+        }
+
+        private void ButtonSpeed_MouseUp(object sender, MouseEventArgs e)
+        {
+            buttonSpeed.ForeColor = Color.White;
+            ShowPlaySpeed();
+        }
+
+        /// <summary>
+        /// 前後 2 画面表示中は再生速度を 2 倍までに制限する
+        /// </summary>
+        private void LimitSpeed()
+        {
+            VIDEOP.PLAYERSCREEN screen = player.PlayerScreen;
+            if ((screen == VIDEOP.PLAYERSCREEN.FRONT_REAR || screen == VIDEOP.PLAYERSCREEN.REAR_FRONT) && playbackSpeed > 2d)
+            {
+                ChangePlaySpeedSetting(2d);
+                ShowPlaySpeed();
+            }
+        }
+
+        /// <summary>
+        /// 速度ボタンに再生速度を表示する（等倍はボタン画像）
+        /// </summary>
+        private void ShowPlaySpeed()
+        {
+            bool normal = playbackSpeed == 1d;
+            buttonSpeed.BackgroundImage = buttonSpeed.NormalBackGroundImage = normal ? Resources.bt_X1 : null;
+            buttonSpeed.PressedBackGroundImage = normal ? Resources.bt_X1_press : null;
+            buttonSpeed.Text = normal ? string.Empty : "x" + playbackSpeed.ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// 音量スライダー (0-100) を表示する
+        /// </summary>
+        private void Button_Vol_Click(object sender, EventArgs e)
+        {
+            var volumeBar = new TrackBarCustom.FakeTrackBar()
+            {
+                Size = new Size(120, 25),
+                Minimum = 0,
+                Maximum = 100,
+                Thumb = Resources.thumb,
+                ThumbSize = new Size(19, 19),
+                Thick = 3,
+                ThickSelected = 4,
+                BarColorSelected = Color.FromArgb(47, 107, 145),
+                BarColorUnselected = Color.FromArgb(147, 147, 147),
+                BackColor = Color.FromArgb(64, 64, 64),
+                Value = GetMediaPlayerVolume()
+            };
+            volumeBar.ValueChanged += (s, ev) => SetMediaPlayerVolume(volumeBar.Value);
+            var dropDown = new ToolStripDropDown() { BackColor = volumeBar.BackColor };
+            dropDown.Items.Add(new ToolStripControlHost(volumeBar));
+            dropDown.Closed += (s, ev) => dropDown.Dispose();
+            dropDown.Show(button_Vol, new Point(0, button_Vol.Height));
+        }
+
+        private void Button_Capt_Click(object sender, EventArgs e)
+        {
+            CaptureImage();
+        }
+
+        /// <summary>
+        /// 前カメラ・後カメラの表示を入れ替える
+        /// </summary>
+        private void ButtonFrontRear_Click(object sender, EventArgs e)
+        {
+            switch (player.PlayerScreen)
+            {
+                case VIDEOP.PLAYERSCREEN.FRONT: player.PlayerScreen = VIDEOP.PLAYERSCREEN.REAR; break;
+                case VIDEOP.PLAYERSCREEN.REAR: player.PlayerScreen = VIDEOP.PLAYERSCREEN.FRONT; break;
+                case VIDEOP.PLAYERSCREEN.FRONT_REAR: player.PlayerScreen = VIDEOP.PLAYERSCREEN.REAR_FRONT; break;
+                case VIDEOP.PLAYERSCREEN.REAR_FRONT: player.PlayerScreen = VIDEOP.PLAYERSCREEN.FRONT_REAR; break;
+            }
+            ApplyPlayerScreen();
+        }
+
+        /// <summary>
+        /// 子画面 (PinP) 表示を切り替える
+        /// </summary>
+        private void ButtonPinP_Click(object sender, EventArgs e)
+        {
+            switch (player.PlayerScreen)
+            {
+                case VIDEOP.PLAYERSCREEN.FRONT: player.PlayerScreen = VIDEOP.PLAYERSCREEN.FRONT_REAR; break;
+                case VIDEOP.PLAYERSCREEN.REAR: player.PlayerScreen = VIDEOP.PLAYERSCREEN.REAR_FRONT; break;
+                case VIDEOP.PLAYERSCREEN.FRONT_REAR: player.PlayerScreen = VIDEOP.PLAYERSCREEN.FRONT; break;
+                case VIDEOP.PLAYERSCREEN.REAR_FRONT: player.PlayerScreen = VIDEOP.PLAYERSCREEN.REAR; break;
+            }
+            LimitSpeed();
+            ApplyPlayerScreen();
+        }
+
+        /// <summary>
+        /// プレイヤーの表示画面を静止画ウィンドウ、ボタン画像、ファイル名表示に反映する
+        /// </summary>
+        private void ApplyPlayerScreen()
+        {
+            picWindow.PlayerScreen = (PictureWindow.PLAYERSCREEN)(int)player.PlayerScreen;
+            ChangeScreenButtonImage();
+            player.SetDrawPosition();
+            picWindow.SetDrawPosition();
+            if (player.CurrentIndex >= 0)
+            {
+                WMP_MediaChange(null, null);
+            }
+        }
+
+        private void ButtonScale_Click(object sender, EventArgs e)
+        {
+            scopeMaxValue = scopeMaxValue >= 2d ? 0.5d : scopeMaxValue * 2d;
+            buttonScale.Text = scopeMaxValue.ToString(CultureInfo.InvariantCulture) + "G";
+            DrawScope(GetCurrentDataIndex(trackBarPlayPosition.Value, mediaLength, chartData.Length));
+        }
+
+        private void ButtonShowMap_Click(object sender, EventArgs e)
+        {
+            ShowMapPanel();
+        }
+
+        #endregion
+
+        #region Play position events
+
+        private void TrackBar_MouseDown(object sender, MouseEventArgs e)
+        {
+            trackBarIsAuto = false;
+        }
+
+        private void TrackBar_MouseUp(object sender, MouseEventArgs e)
+        {
+            player.PlayPosition = trackBarPlayPosition.Value / 1000d;
+            trackBarIsAuto = true;
+        }
+
+        /// <summary>
+        /// 再生位置の変更：時間表示、チャートの位置線、センサー情報、スピードメーター、スコープ、地図の現在地を更新する
+        /// </summary>
+        private void TrackBar_ValueChanged(object sender, EventArgs e)
+        {
+            int position = trackBarPlayPosition.Value;
+            if (!trackBarIsAuto)
+            {
+                player.PlayPosition = position / 1000d;
+            }
+            SetTimeDisplay(position, mediaLength);
+
+            int index = GetCurrentDataIndex(position, mediaLength, chartData.Length);
+            MoveLineOnChartPosition(index);
+            if (index >= 0)
+            {
+                SetLabelInfo(chartData[index]);
+                DrawSpeedMeter(chartData[index].Speed);
+                DrawScope(index);
+            }
+            int locationIndex = GetCurrentDataIndex(position, mediaLength, locationData.Length);
+            if (locationIndex >= 0)
+            {
+                Maps.SetMapCenter(locationData[locationIndex], MapBrowser);
+            }
+        }
+
+        /// <summary>
+        /// スライダー位置 (ms) に対応する 100ms 毎の記録の番号。記録が無い場合は -1
+        /// </summary>
+        private int GetCurrentDataIndex(int trackBarValue, double mediaLength_, int count)
+        {
+            if (count <= 0)
+            {
+                return -1;
+            }
+            return Math.Min(count - 1, (int)(trackBarValue / GetCEDInterval(mediaLength_, count)));
+        }
+
+        /// <summary>
+        /// 再生できないファイルを報告し、次のファイルへ進む
+        /// </summary>
+        private void MediaErrorOccured(object sender, EventArgs e)
+        {
+            string file = player.FilePath[0];
+            Log.Write("再生できないファイル : {0}", file);
+            labelFileName.Visible = true;
+            labelFileName.Text = file + " : " + Resources.STRING_MEDIA_ERROR;
+            if (player.CurrentIndex < player.Count - 1)
+            {
+                BeginInvoke((Action)(() => PlayNext()));
+            }
+        }
+
         #endregion
 
         /// <summary>

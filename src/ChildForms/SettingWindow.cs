@@ -2324,7 +2324,7 @@ namespace MPlayer_FormVer.ChildForms
                 {
                     //セキュリティ情報を作成し、Users全員に最高のアクセス権限「FullControl」を与えます
                     FileSystemAccessRule everyoneAccessRule = new FileSystemAccessRule(
-                        new NTAccount("everyone"), FileSystemRights.FullControl, AccessControlType.Allow);
+                        new NTAccount("Everyone"), FileSystemRights.FullControl, AccessControlType.Allow);
                     FileSecurity fileSecurity = new FileSecurity();
                     fileSecurity.AddAccessRule(everyoneAccessRule);
 
