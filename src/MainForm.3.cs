@@ -763,7 +763,7 @@ namespace MPlayer_FormVer
                 // [速度]
                 if (speed >= 0)
                 {
-                    Exif.AddTag(image, exifProperty, Exif.ID.SPEED_UNIT, isoLatin1.GetBytes("K\x0"));
+                    Exif.AddTag(image, exifProperty, Exif.ID.SPEED_UNIT, isoLatin1.GetBytes(Settings.SpeedUnit ? "M\x0" : "K\x0"));
                     Exif.AddTag(image, exifProperty, Exif.ID.SPEED, DataTrans.GetRational(speed));
                 }
 

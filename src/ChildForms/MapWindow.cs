@@ -22,7 +22,8 @@ namespace MPlayer_FormVer.ChildForms
         private ToolStripButton buttonDetach;
         private ToolStripButton buttonRefresh;
         private ToolStripButton buttonHide;
-        private ToolStripLabel labelCenter;
+        private StatusStrip statusStrip;
+        private ToolStripStatusLabel labelCenter;
 
         #endregion
 
@@ -92,12 +93,15 @@ namespace MPlayer_FormVer.ChildForms
         {
             if (TopLevel)
             {
-                MainForm.Instance.AttachMapWindow();
+                Attach();
             }
             else
             {
                 MainForm.Instance.DetachMapWindow();
-                Hide();     // 切り離したウィンドウを表示し直す
+                if (Type.GetType("Mono.Runtime") != null)
+                {   // Mono は TopLevel を戻しただけではウィンドウを作り直さないので作り直す
+                    RecreateHandle();
+                }
                 Show();
                 Activate();
             }
@@ -112,7 +116,7 @@ namespace MPlayer_FormVer.ChildForms
         {
             if (TopLevel)
             {   // 切り離している時は戻してから隠す
-                MainForm.Instance.AttachMapWindow();
+                Attach();
             }
             MainForm.Instance.HideMapPanel();
         }
@@ -122,7 +126,7 @@ namespace MPlayer_FormVer.ChildForms
             if (TopLevel && e.CloseReason == CloseReason.UserClosing)
             {   // 切り離したウィンドウを閉じた時は破棄せずメイン画面に戻す
                 e.Cancel = true;
-                MainForm.Instance.AttachMapWindow();
+                Attach();
             }
         }
 
@@ -139,6 +143,19 @@ namespace MPlayer_FormVer.ChildForms
 
         #region プライベートメソッド
 
+        /// <summary>
+        /// メイン画面の地図パネルに戻す
+        /// </summary>
+        private void Attach()
+        {
+            MainForm.Instance.AttachMapWindow();
+            if (Parent != null)
+            {   // Mono は TopLevel を外すと非表示になるので表示し直し、Dock を掛け直す
+                Show();
+                Parent.PerformLayout();
+            }
+        }
+
         private void InitializeComponent()
         {
             Browser = new WebBrowser();
@@ -146,9 +163,11 @@ namespace MPlayer_FormVer.ChildForms
             buttonDetach = new ToolStripButton();
             buttonRefresh = new ToolStripButton();
             buttonHide = new ToolStripButton();
-            labelCenter = new ToolStripLabel();
+            statusStrip = new StatusStrip();
+            labelCenter = new ToolStripStatusLabel();
 
             toolStrip.SuspendLayout();
+            statusStrip.SuspendLayout();
             SuspendLayout();
 
             // Browser
@@ -160,7 +179,7 @@ namespace MPlayer_FormVer.ChildForms
             toolStrip.BackColor = Color.FromArgb(48, 48, 48);
             toolStrip.ForeColor = Color.White;
             toolStrip.RenderMode = ToolStripRenderMode.System;
-            toolStrip.Items.AddRange(new ToolStripItem[] { buttonDetach, buttonRefresh, buttonHide, labelCenter });
+            toolStrip.Items.AddRange(new ToolStripItem[] { buttonDetach, buttonRefresh, buttonHide });
             toolStrip.Name = "toolStrip";
 
             // buttonDetach
@@ -181,8 +200,14 @@ namespace MPlayer_FormVer.ChildForms
             buttonHide.Text = "Hide";
             buttonHide.Click += ButtonHide_Click;
 
+            // statusStrip
+            statusStrip.BackColor = Color.FromArgb(48, 48, 48);
+            statusStrip.ForeColor = Color.White;
+            statusStrip.SizingGrip = false;
+            statusStrip.Items.Add(labelCenter);
+            statusStrip.Name = "statusStrip";
+
             // labelCenter
-            labelCenter.Alignment = ToolStripItemAlignment.Right;
             labelCenter.Name = "labelCenter";
 
             // MapWindow
@@ -190,12 +215,15 @@ namespace MPlayer_FormVer.ChildForms
             ClientSize = new Size(480, 360);
             Controls.Add(Browser);
             Controls.Add(toolStrip);
+            Controls.Add(statusStrip);
             Name = "MapWindow";
             Text = Resources.STRING_MAP;
             FormClosing += MapWindow_FormClosing;
 
             toolStrip.ResumeLayout(false);
             toolStrip.PerformLayout();
+            statusStrip.ResumeLayout(false);
+            statusStrip.PerformLayout();
             ResumeLayout(false);
             PerformLayout();
         }

@@ -43,12 +43,13 @@ namespace MPlayer_FormVer.ChildForms
 
         #region プライベートフィールド
 
-        private const string BlankKey = "*blank*";
         private const int ThumbWidth = 160;
         private const int ThumbHeight = 90;
 
         private readonly Color listBackColor = Color.FromArgb(32, 32, 32);
         private readonly Color listForeColor = Color.White;
+        private readonly Color listSelectColor = Color.FromArgb(0, 84, 153);
+        private readonly Color blankColor = Color.FromArgb(48, 48, 48);
 
         private readonly VIDEOP player;
         private readonly OriginalTabControl tabControl;
@@ -58,13 +59,16 @@ namespace MPlayer_FormVer.ChildForms
         private readonly ListView listViewVideos;
         private readonly ListView listViewPictures;
         private readonly ListView listViewEvents;
-        private readonly ImageList thumbImages;
+        private readonly ImageList rowImages;
+        private readonly Size rowImageSize;
 
         private List<string> videoPaths = new List<string>();
         private List<string> picturePaths = new List<string>();
         private List<EventData> events = new List<EventData>();
         private Dictionary<string, string> rearPictures = new Dictionary<string, string>();
 
+        // 一覧に表示するサムネイル（キー：ファイルパス）
+        private readonly Dictionary<string, Bitmap> thumbs = new Dictionary<string, Bitmap>();
         // サムネイル作成待ちのファイル（バックグラウンドで作成）
         private readonly BlockingCollection<string> thumbQueue = new BlockingCollection<string>();
         private readonly HashSet<string> queuedPaths = new HashSet<string>();
@@ -89,15 +93,10 @@ namespace MPlayer_FormVer.ChildForms
             float fontMulti = mainForm.FontMulti > 0 ? mainForm.FontMulti : 1f;
             Font = new Font("Arial", 9f * fontMulti);
 
-            thumbImages = new ImageList();
-            thumbImages.ColorDepth = ColorDepth.Depth24Bit;
-            thumbImages.ImageSize = new Size(ThumbWidth / 2, ThumbHeight / 2);
-            Bitmap blank = new Bitmap(ThumbWidth / 2, ThumbHeight / 2);
-            using (Graphics g = Graphics.FromImage(blank))
-            {
-                g.Clear(Color.FromArgb(48, 48, 48));
-            }
-            thumbImages.Images.Add(BlankKey, blank);
+            // 行の高さをサムネイルに合わせるための ImageList（画像は自前で描画する）
+            rowImageSize = new Size(ThumbWidth / 2, ThumbHeight / 2);
+            rowImages = new ImageList();
+            rowImages.ImageSize = new Size(rowImageSize.Width, rowImageSize.Height + 4);
 
             listViewVideos = CreateListView(PLAY_TARGET.FILE);
             listViewPictures = CreateListView(PLAY_TARGET.PICTURE);
@@ -275,10 +274,13 @@ namespace MPlayer_FormVer.ChildForms
             listView.BorderStyle = BorderStyle.None;
             listView.BackColor = listBackColor;
             listView.ForeColor = listForeColor;
-            listView.SmallImageList = thumbImages;
-            listView.Columns.Add(string.Empty, ThumbWidth / 2 + (int)(150 * Font.Size / 9f));
+            listView.SmallImageList = rowImages;
+            listView.OwnerDraw = true;
+            listView.Columns.Add(string.Empty, 200);
             listView.Columns.Add(string.Empty, 200);
             listView.Tag = target;
+            listView.DrawColumnHeader += (s, e) => e.DrawDefault = true;
+            listView.DrawSubItem += ListView_DrawSubItem;
             listView.MouseClick += ListView_MouseClick;
             listView.KeyDown += ListView_KeyDown;
             listView.SizeChanged += ListView_SizeChanged;
@@ -320,10 +322,49 @@ namespace MPlayer_FormVer.ChildForms
                 ListViewItem item = new ListViewItem(row[1]);
                 item.Name = row[0];
                 item.SubItems.Add(row[2]);
-                item.ImageKey = RequestThumb(row[0]);
                 listView.Items.Add(item);
+                RequestThumb(row[0]);
             }
+            // 日時の列幅を文字列に合わせる
+            int dateWidth = 100;
+            foreach (ListViewItem item in listView.Items)
+            {
+                dateWidth = Math.Max(dateWidth, TextRenderer.MeasureText(item.Text, listView.Font).Width);
+            }
+            listView.Columns[0].Width = rowImageSize.Width + dateWidth + 16;
             listView.EndUpdate();
+            ListView_SizeChanged(listView, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// 行の描画（サムネイル・日時・名前）
+        /// </summary>
+        private void ListView_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
+        {
+            using (SolidBrush brush = new SolidBrush(e.Item.Selected ? listSelectColor : listBackColor))
+            {
+                e.Graphics.FillRectangle(brush, e.Bounds);
+            }
+            Rectangle textRect = e.Bounds;
+            if (e.ColumnIndex == 0)
+            {
+                Rectangle imageRect = new Rectangle(e.Bounds.Left + 2, e.Bounds.Top + (e.Bounds.Height - rowImageSize.Height) / 2, rowImageSize.Width, rowImageSize.Height);
+                Bitmap thumb;
+                if (thumbs.TryGetValue(e.Item.Name, out thumb))
+                {
+                    e.Graphics.DrawImage(thumb, imageRect);
+                }
+                else
+                {
+                    using (SolidBrush brush = new SolidBrush(blankColor))
+                    {
+                        e.Graphics.FillRectangle(brush, imageRect);
+                    }
+                }
+                textRect = Rectangle.FromLTRB(imageRect.Right + 8, e.Bounds.Top, e.Bounds.Right, e.Bounds.Bottom);
+            }
+            TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.Item.ListView.Font, textRect, listForeColor,
+                TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis);
         }
 
         /// <summary>
@@ -459,19 +500,14 @@ namespace MPlayer_FormVer.ChildForms
         #region サムネイル
 
         /// <summary>
-        /// サムネイルの ImageKey を返す。未作成ならバックグラウンドでの作成を依頼し、空白画像のキーを返す
+        /// サムネイルが未読み込みならバックグラウンドでの作成・読み込みを依頼する
         /// </summary>
-        private string RequestThumb(string path)
+        private void RequestThumb(string path)
         {
-            if (thumbImages.Images.ContainsKey(path))
-            {
-                return path;
-            }
-            if (queuedPaths.Add(path))
+            if (!thumbs.ContainsKey(path) && queuedPaths.Add(path))
             {
                 thumbQueue.Add(path);
             }
-            return BlankKey;
         }
 
         /// <summary>
@@ -496,7 +532,7 @@ namespace MPlayer_FormVer.ChildForms
                         using (FileStream stream = new FileStream(thumbPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         using (Image image = Image.FromStream(stream))
                         {
-                            bmp = new Bitmap(image);
+                            bmp = FitThumb(image);
                         }
                     }
                 }
@@ -561,27 +597,38 @@ namespace MPlayer_FormVer.ChildForms
         }
 
         /// <summary>
+        /// 一覧に表示する大きさのサムネイル（縦横比を保ち、余白は空白色）
+        /// </summary>
+        private Bitmap FitThumb(Image image)
+        {
+            Bitmap bmp = new Bitmap(rowImageSize.Width, rowImageSize.Height);
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(blankColor);
+                g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                double scale = Math.Min((double)bmp.Width / image.Width, (double)bmp.Height / image.Height);
+                int w = (int)(image.Width * scale);
+                int h = (int)(image.Height * scale);
+                g.DrawImage(image, new Rectangle((bmp.Width - w) / 2, (bmp.Height - h) / 2, w, h));
+            }
+            return bmp;
+        }
+
+        /// <summary>
         /// 作成したサムネイルを一覧に反映（UI スレッド）
         /// </summary>
         private void SetThumb(string path, Bitmap bmp)
         {
             queuedPaths.Remove(path);
-            if (thumbImages.Images.ContainsKey(path))
+            Bitmap old;
+            if (thumbs.TryGetValue(path, out old))
             {
-                bmp.Dispose();
+                old.Dispose();
             }
-            else
-            {
-                thumbImages.Images.Add(path, bmp);
-            }
-            foreach (ListView listView in new ListView[] { listViewVideos, listViewPictures, listViewEvents })
-            {
-                foreach (ListViewItem item in listView.Items.Find(path, false))
-                {
-                    item.ImageKey = path;
-                }
-                listView.Invalidate();
-            }
+            thumbs[path] = bmp;
+            listViewVideos.Invalidate();
+            listViewPictures.Invalidate();
+            listViewEvents.Invalidate();
         }
 
         /// <summary>

@@ -73,7 +73,6 @@ namespace DsPlayer
 
         private readonly Panel panel;
         private readonly LogWriter log;
-        private readonly string startupPath;
         private readonly List<string> frontList = new List<string>();
         private readonly List<string> rearList = new List<string>();
         private readonly Timer pollTimer = new Timer();
@@ -104,7 +103,6 @@ namespace DsPlayer
         public VideoPlayer(Panel panel, LogWriter.OUTPUT_DEST dest, string logPath, string startupPath, int vrenderFront, int vrenderRear)
         {
             this.panel = panel;
-            this.startupPath = startupPath;
             log = new LogWriter(dest, logPath);
             log.Write("VideoPlayer start : {0} (vrender {1}/{2})", startupPath, vrenderFront, vrenderRear);
 

@@ -1026,6 +1026,17 @@ namespace MPlayer_FormVer.Properties
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to This file cannot be played..
+        /// </summary>
+        public static string STRING_MEDIA_ERROR
+        {
+            get
+            {
+                return ResourceManager.GetString("STRING_MEDIA_ERROR", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Paused.
         /// </summary>
         public static string STRING_MEDIA_PAUSE
