@@ -229,10 +229,11 @@ namespace MPlayer_FormVer.ChildForms
 
             if (mainImage != null)
             {
-                // 拡大表示する部分（画像内に収める）
+                // 拡大表示する部分（表示上の中心、画像内に収める）
                 float w = mainImage.Width / (float)multi;
                 float h = mainImage.Height / (float)multi;
-                float x = Math.Max(0f, Math.Min(mainImage.Width - w, (float)(centerRateX * mainImage.Width) - w / 2f));
+                double centerX = flip ? 1.0 - centerRateX : centerRateX;
+                float x = Math.Max(0f, Math.Min(mainImage.Width - w, (float)(centerX * mainImage.Width) - w / 2f));
                 float y = Math.Max(0f, Math.Min(mainImage.Height - h, (float)(centerRateY * mainImage.Height) - h / 2f));
                 mainSrcRect = new RectangleF(x, y, w, h);
                 mainDestRect = FitRect(mainImage.Size, ClientRectangle);
@@ -268,7 +269,7 @@ namespace MPlayer_FormVer.ChildForms
             if (subImage != null && subDestRect.Width > 0 && subDestRect.Height > 0)
             {
                 DrawPicture(g, subImage, subDestRect, new RectangleF(0, 0, subImage.Width, subImage.Height));
-                g.DrawRectangle(Pens.Gray, subDestRect);
+                g.DrawRectangle(Pens.White, subDestRect);
             }
         }
 
@@ -302,14 +303,14 @@ namespace MPlayer_FormVer.ChildForms
         /// <summary>
         /// Esc キーで全画面表示を閉じる
         /// </summary>
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (keyData == Keys.Escape && fullScreen)
+            base.OnKeyDown(e);
+            if (e.KeyCode == Keys.Escape && fullScreen)
             {
+                e.Handled = true;
                 Close();
-                return true;
             }
-            return base.ProcessCmdKey(ref msg, keyData);
         }
 
         /// <summary>

@@ -170,7 +170,7 @@ namespace MPlayer_FormVer.ChildForms
         public void LoadEvents(List<EventData> events, Dictionary<string, string> rears)
         {
             this.events = events == null ? new List<EventData>() : new List<EventData>(events);
-            FillList(listViewEvents, this.events.Select(d => new string[] { d.Path, FormatDate(d.Date), d.Event + "  " + FolderFileName(d.Path) }));
+            FillList(listViewEvents, this.events.Select(d => new string[] { d.Path, FormatDate(d.Date), d.Event + "\n" + FolderFileName(d.Path) }));
             SetTabTitles();
         }
 
@@ -363,8 +363,11 @@ namespace MPlayer_FormVer.ChildForms
                 }
                 textRect = Rectangle.FromLTRB(imageRect.Right + 8, e.Bounds.Top, e.Bounds.Right, e.Bounds.Bottom);
             }
-            TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.Item.ListView.Font, textRect, listForeColor,
-                TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis);
+            // 文字列（イベントは2行）を縦方向の中央に描く
+            Font font = e.Item.ListView.Font;
+            int textHeight = Math.Min(textRect.Height, TextRenderer.MeasureText(e.SubItem.Text, font).Height);
+            textRect = new Rectangle(textRect.Left, textRect.Top + (textRect.Height - textHeight) / 2, textRect.Width, textHeight);
+            TextRenderer.DrawText(e.Graphics, e.SubItem.Text, font, textRect, listForeColor, TextFormatFlags.Left | TextFormatFlags.EndEllipsis);
         }
 
         /// <summary>
