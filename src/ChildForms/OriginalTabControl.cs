@@ -74,7 +74,7 @@ namespace MPlayer_FormVer.ChildForms
 
         public OriginalTabControl()
         {
-            SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
+            SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.ResizeRedraw, true);
             DrawMode = TabDrawMode.OwnerDrawFixed;
         }
 

@@ -642,6 +642,11 @@ namespace MPlayer_FormVer.ChildForms
             if (disposing)
             {
                 thumbQueue.CompleteAdding();
+                foreach (Bitmap thumb in thumbs.Values)
+                {
+                    thumb.Dispose();
+                }
+                thumbs.Clear();
             }
             base.Dispose(disposing);
         }

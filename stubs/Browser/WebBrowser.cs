@@ -28,7 +28,7 @@ namespace MPlayer_FormVer
 
         public WebBrowser()
         {
-            SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
+            SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.ResizeRedraw, true);
             BackColor = Color.FromArgb(48, 48, 48);
             ForeColor = Color.FromArgb(160, 160, 160);
         }

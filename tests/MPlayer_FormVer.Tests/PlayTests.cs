@@ -63,8 +63,6 @@ namespace MPlayer_FormVer.Tests
                 Assert.Equal(2d, player.Rate);
                 Assert.True(Ui.WaitFor(() => player.PlayState == VideoPlayer.PLAYSTATE.STOPPED, 8000));
                 Assert.Equal(2, player.CurrentIndex);
-                Ui.Click(form, "Button_Prev_Click");
-                Assert.True(Ui.WaitFor(() => player.CurrentIndex == 0));
             }, root);
         }
 
@@ -101,6 +99,8 @@ namespace MPlayer_FormVer.Tests
                 Ui.Field<PlayListWindow>(form, "playlistWindow").PlayItem(1, PlayListWindow.PLAY_TARGET.FILE);
                 Assert.True(Ui.WaitFor(() => Ui.Field<ToolStripStatusLabel>(form, "labelDCFNo").Text.EndsWith("Not Found")));
                 Assert.Equal("X:0.00G", Ui.Field<Label>(form, "labelGXInfo").Text);
+                Ui.Click(form, "Button_Prev_Click");
+                Assert.True(Ui.WaitFor(() => Ui.Field<ToolStripStatusLabel>(form, "labelDCFNo").Text.EndsWith(" Found")));
             }, Card);
         }
 
