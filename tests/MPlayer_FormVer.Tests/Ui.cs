@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -9,47 +10,71 @@ using System.Windows.Forms;
 namespace MPlayer_FormVer.Tests
 {
     /// <summary>
-    /// Runs a test on its own UI thread with a started main window, and reaches the form's handlers and fields
+    /// Runs a test on the UI thread with a started main window, and reaches the form's handlers and fields
     /// the way the designer wires them.
     /// </summary>
     public static class Ui
     {
         private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
+        private static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+
+        /// <summary>
+        /// The one UI thread of the tests, as the viewer has one: every test's window lives on it.
+        /// </summary>
+        private static readonly Thread uiThread = StartUiThread();
+
+        private static Thread StartUiThread()
+        {
+            var thread = new Thread(() =>
+            {
+                foreach (Action action in work.GetConsumingEnumerable())
+                {
+                    action();
+                }
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            return thread;
+        }
+
         public static void Run(Action<MainForm> body, string card = null)
         {
             Exception failure = null;
-            var thread = new Thread(() =>
+            using (var done = new ManualResetEventSlim())
             {
-                MainForm form = null;
-                try
+                work.Add(() =>
                 {
-                    form = new MainForm("en-US");
-                    form.Show();
-                    Pump(300);
-                    if (card != null)
+                    MainForm form = null;
+                    try
                     {
-                        form.RefreshPlayList(card);
+                        form = new MainForm("en-US");
+                        form.Show();
                         Pump(300);
+                        if (card != null)
+                        {
+                            form.RefreshPlayList(card);
+                            Pump(300);
+                        }
+                        body(form);
                     }
-                    body(form);
-                }
-                catch (Exception ex)
-                {
-                    failure = ex;
-                }
-                finally
-                {
-                    if (form != null && !form.IsDisposed)
+                    catch (Exception ex)
                     {
-                        form.Close();
-                        form.Dispose();
+                        failure = ex;
                     }
-                }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+                    finally
+                    {
+                        if (form != null && !form.IsDisposed)
+                        {
+                            form.Close();
+                            form.Dispose();
+                        }
+                        Pump(100);
+                        done.Set();
+                    }
+                });
+                done.Wait();
+            }
             if (failure != null)
             {
                 ExceptionDispatchInfo.Capture(failure).Throw();
