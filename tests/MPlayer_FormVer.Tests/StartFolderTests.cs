@@ -23,7 +23,7 @@ namespace MPlayer_FormVer.Tests
                 Assert.Contains(menu.Items.Cast<ToolStripItem>(), i => i.Text == Properties.Resources.STRING_MENU_FILE);
                 Assert.NotNull(Ui.Field<PictureBox>(form, "picBoxSpeedMeter").Image);
                 Ui.Field<Control>(form, "panelTitlelist").Controls.OfType<PlayListWindow>().Single();
-                form.Close();
+                Ui.Click(form, "ExitAppMenuItem_Click");
             });
             Assert.True(File.Exists(settingsFile));
         }

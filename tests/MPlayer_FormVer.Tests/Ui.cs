@@ -142,17 +142,26 @@ namespace MPlayer_FormVer.Tests
             var known = new HashSet<Form>(Application.OpenForms.Cast<Form>());
             var queue = new Queue<Func<Form, bool>>(answers);
             var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            int waited = 0;
             timer.Tick += (s, e) =>
             {
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => !known.Contains(f) && f.Modal && f.Visible);
-                if (dialog == null || queue.Count == 0)
+                if (dialog == null)
                 {
                     return;
                 }
-                seen.Add(MessageText(dialog));
+                if (queue.Count == 0 || ++waited > 50)
+                {
+                    // an unexpected dialog: close it so that the test fails instead of hanging
+                    seen.Add("unanswered: " + MessageText(dialog));
+                    dialog.Close();
+                    return;
+                }
                 if (queue.Peek()(dialog))
                 {
+                    seen.Add(MessageText(dialog));
                     queue.Dequeue();
+                    waited = 0;
                 }
             };
             timer.Start();

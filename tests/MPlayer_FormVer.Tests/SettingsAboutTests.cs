@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using MPlayer_FormVer.ChildForms;
+using TrackBarCustom;
+using Xunit;
+
+namespace MPlayer_FormVer.Tests
+{
+    public class SettingsAboutTests
+    {
+        [Fact]
+        public void RecorderSettingsAreSavedAndReadBackWithHeaderModelAndChecksum()
+        {
+            string card = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "set-" + Guid.NewGuid().ToString("N"), "SYSTEM")).Parent.FullName;
+            var saved = new SettingWindow.SettingParam() { VideoQuality = 3, ParkRecSense = 4 };
+            Assert.Equal(0, saved.SaveSetting(Path.Combine(card, "SYSTEM", "settings.bin")));
+
+            byte[] bytes = File.ReadAllBytes(Path.Combine(card, "SYSTEM", "settings.bin"));
+            Assert.Equal("SETD", System.Text.Encoding.ASCII.GetString(bytes, 0, 4));
+            Assert.Equal(14, BitConverter.ToUInt16(bytes, 4));
+            Assert.Equal(bytes.Skip(16).Take(240).Aggregate((byte)0, (x, b) => (byte)(x ^ b)), bytes[15]);
+            var param = new SettingWindow.SettingParam();
+            Assert.Equal(0, param.Read(card));
+            Assert.Equal(3, param.VideoQuality);
+            Assert.Equal(4, param.ParkRecSense);
+            Assert.Equal(SettingWindow.Defaults.EventRecSense, param.EventRecSense);
+
+            bytes[16] ^= 0xFF;
+            File.WriteAllBytes(Path.Combine(card, "SYSTEM", "settings.bin"), bytes);
+            Assert.Equal(-1, param.Read(card));
+        }
+
+        [Fact]
+        public void AboutShowsTheVersionAndTheMenusCheckTheCurrentLanguageAndUnit()
+        {
+            Ui.Run(form =>
+            {
+                List<string> seen = Ui.Answering(() => Ui.Click(form, "VersionMenuItem_Click"), Ui.Press("OK"));
+                Assert.Equal(Properties.Resources.STRING_APPNAME + Environment.NewLine + "Version " + form.Version.FileVersion, seen.Single());
+                Ui.Click(form, "LanguageMenuItem_DropDownOpening");
+                Assert.True(Ui.Field<ToolStripMenuItem>(form, "enMenuItem").Checked);
+                Assert.False(Ui.Field<ToolStripMenuItem>(form, "jpMenuItem").Checked);
+                Ui.Click(form, "SpeedUnitMenuItem_DropDownOpening");
+                Assert.True(Ui.Field<ToolStripMenuItem>(form, "kmhMenuItem").Checked);
+                Assert.False((bool)Ui.Call(form, "SetLanguage", "en-US"));
+            });
+        }
+
+        [Fact]
+        public void DeleteRemovesTheRecordingAfterYesAndProtectMakesItReadOnly()
+        {
+            string card = TestCard.Create();
+            Ui.Run(form =>
+            {
+                string front = form.Player.FilePath[0], rear = form.Player.FilePath[1], info = Path.ChangeExtension(front, ".NMEA");
+                Ui.Click(form, "ProtectMenuItem_Click");
+                Assert.True(new FileInfo(front).IsReadOnly && new FileInfo(rear).IsReadOnly && new FileInfo(info).IsReadOnly);
+                Ui.Answering(() => Ui.Click(form, "DeleteMenuItem_Click"), Ui.Press("No"));
+                Assert.True(File.Exists(front));
+                Ui.Answering(() => Ui.Click(form, "DeleteMenuItem_Click"), Ui.Press("Yes"));
+                Assert.False(File.Exists(front) || File.Exists(rear) || File.Exists(info));
+                Assert.Equal(2, Ui.Field<MainForm.VideoStillLists>(form, "dcfLists").Videos.Count);
+            }, card);
+        }
+    }
+}
