@@ -14,9 +14,23 @@ namespace MPlayer_FormVer.Tests
         [Fact]
         public void RecorderSettingsAreSavedAndReadBackWithHeaderModelAndChecksum()
         {
-            string card = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "set-" + Guid.NewGuid().ToString("N"), "SYSTEM")).Parent.FullName;
-            var saved = new SettingWindow.SettingParam() { VideoQuality = 3, ParkRecSense = 4 };
-            Assert.Equal(0, saved.SaveSetting(Path.Combine(card, "SYSTEM", "settings.bin")));
+            string card = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "set-" + Guid.NewGuid().ToString("N"))).FullName;
+            List<string> seen = null;
+            Ui.Run(form =>
+            {
+                seen = Ui.Answering(() => Ui.Click(form, "RecorderSettingMenuItem_Click"),
+                    Ui.Press("OK"),
+                    dialog =>
+                    {
+                        Ui.Field<List<RadioButton>>(dialog, "radiosVideoQuality")[3].Checked = true;
+                        Ui.Field<FakeTrackBar>(dialog, "trackBar_ParkRecSense").Value = 4;
+                        return Ui.Press(Properties.Resources.STRING_OK)(dialog);
+                    },
+                    Ui.Press("Yes"),
+                    Ui.Press("OK"));
+            }, card);
+            Assert.Equal(Properties.Resources.STRING_SET_FILE_NONREAD, seen[0]);
+            Assert.Equal(Properties.Resources.STRING_SET_SAVE, seen.Last());
 
             byte[] bytes = File.ReadAllBytes(Path.Combine(card, "SYSTEM", "settings.bin"));
             Assert.Equal("SETD", System.Text.Encoding.ASCII.GetString(bytes, 0, 4));

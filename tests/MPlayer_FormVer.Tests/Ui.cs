@@ -187,7 +187,8 @@ namespace MPlayer_FormVer.Tests
                 {
                     return false;
                 }
-                button.PerformClick();
+                // clicked after this tick, so that a dialog the click opens is answered too
+                dialog.BeginInvoke((Action)button.PerformClick);
                 return true;
             };
         }
