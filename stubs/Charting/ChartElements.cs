@@ -139,9 +139,17 @@ namespace System.Windows.Forms.DataVisualization.Charting
     }
 
     /// <summary>
+    /// チャートに属する要素の基底
+    /// </summary>
+    public abstract class ChartElement
+    {
+        internal Chart Chart { get; set; }
+    }
+
+    /// <summary>
     /// チャートエリア
     /// </summary>
-    public class ChartArea
+    public class ChartArea : ChartElement
     {
         #region プライベートフィールド
 
@@ -189,7 +197,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
         /// <summary>
         /// 属しているチャート
         /// </summary>
-        internal Chart Chart { get; set; }
 
         #endregion
 
@@ -259,7 +266,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
     /// <summary>
     /// 系列
     /// </summary>
-    public class Series
+    public class Series : ChartElement
     {
         public Series()
         {
@@ -280,7 +287,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
         /// <summary>
         /// 属しているチャート
         /// </summary>
-        internal Chart Chart { get; set; }
 
         #endregion
 
