@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using MPlayer_FormVer.ChildForms;
 using TrackBarCustom;
 using Xunit;
@@ -61,6 +63,36 @@ namespace MPlayer_FormVer.Tests
                 Assert.True(Ui.Field<ToolStripMenuItem>(form, "kmhMenuItem").Checked);
                 Assert.False((bool)Ui.Call(form, "SetLanguage", "en-US"));
             });
+        }
+
+        /// <summary>
+        /// The restart starts Application.ExecutablePath, here the test runner, with the culture name:
+        /// it answers "file not found: de-DE" on the console and ends.
+        /// </summary>
+        [Fact]
+        public void ALanguageOrUnitChoiceWritesTheSettingsAndRestarts()
+        {
+            string settingsFile = null;
+            try
+            {
+                Ui.Run(form =>
+                {
+                    settingsFile = Path.Combine(form.AppFilesPath, "settings.xml");
+                    Ui.Click(form, "MphMenuItem_Click");
+                    Assert.True(form.IsDisposed);
+                });
+                Assert.Equal("true", XDocument.Load(settingsFile).Root.Element("SpeedUnit").Value);
+                Ui.Run(form =>
+                {
+                    Ui.Call(form, "DeMenuItem_Click", Ui.Field<ToolStripMenuItem>(form, "deMenuItem"), EventArgs.Empty);
+                    Assert.True(form.IsDisposed);
+                });
+                Assert.Equal(new CultureInfo("de-DE").LCID.ToString(), XDocument.Load(settingsFile).Root.Element("LCID").Value);
+            }
+            finally
+            {
+                File.Delete(settingsFile);
+            }
         }
 
         [Fact]
