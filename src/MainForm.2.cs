@@ -192,7 +192,7 @@ namespace MPlayer_FormVer
                 do
                 {
                     Application.DoEvents();
-                } while (mapWindow.Browser.IsBusy && mapWindow.Browser.ReadyState != WebBrowserReadyState.Complete);
+                } while (mapWindow.Browser.IsBusy || mapWindow.Browser.ReadyState != WebBrowserReadyState.Complete);
             }
             catch (Exception ex)
             {
@@ -529,13 +529,17 @@ namespace MPlayer_FormVer
                 string speedText = ((int)speed).ToString();
                 SizeF textSize = g.MeasureString(speedText, font);
                 g.DrawString(speedText, font, Brushes.White, new Point((int)((textBmp.Width - textSize.Width) / 2f), (int)((textBmp.Height - textSize.Height) / 2f) + 1));
+                Image previous = picBoxSpeedMeter.Image;
                 picBoxSpeedMeter.Image = ImageProcess.OverlayBmp(meterBmp, new Bitmap[] { needleBmp, textBmp });
+                previous?.Dispose();
             }
         }
 
         private void DrawScope(int index)
         {
+            Image previous = picboxScope.Image;
             picboxScope.Image = ImageProcess.GetScopeImage(chartData, index, scopeMaxValue, picboxScope.Size);
+            previous?.Dispose();
         }
 
         private void ShowFolderDialog()

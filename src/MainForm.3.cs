@@ -64,8 +64,8 @@ namespace MPlayer_FormVer
         [StructLayout(LayoutKind.Sequential)]
         private struct SHNOTIFYSTRUCT
         {
-            public uint DwItem1;	//Address of ItemIdList
-            public uint DwItem2;
+            public nint DwItem1;	//Address of ItemIdList
+            public nint DwItem2;
         }
 
         /// <summary>
@@ -270,7 +270,7 @@ namespace MPlayer_FormVer
                             }
                             var shNotifyStruct = (SHNOTIFYSTRUCT)Marshal.PtrToStructure(m.WParam, typeof(SHNOTIFYSTRUCT));
                             StringBuilder drivePath = new StringBuilder(string.Empty);
-                            SHGetPathFromIDList((IntPtr)(long)shNotifyStruct.DwItem1, drivePath);
+                            SHGetPathFromIDList(shNotifyStruct.DwItem1, drivePath);
 
                             DriveInfo d = new DriveInfo(drivePath.ToString());
                             int index = ReturnComboboxIndex(comboBox_Drives, drivePath.ToString().Substring(0, 2));
@@ -634,6 +634,10 @@ namespace MPlayer_FormVer
             {
                 if (tmp == null)
                 {
+                    if (playState == DsPlayer.VideoPlayer.PLAYSTATE.Playing)
+                    {
+                        player.Pause(); // Resume playback (pause is used as start)
+                    }
                     return (false);  //画像の取得が失敗したら終了する
                 }
                 //Fit the captured picture into the player window size,
@@ -684,7 +688,7 @@ namespace MPlayer_FormVer
                 saveFileDialog1.DefaultExt = ".jpg";        //Initial setting is jpg, but user can choose image format in diaglog. If the extension is different, save type prevail.
                 saveFileDialog1.AddExtension = true;        //がオンの場合、拡張子を含まないファイル名が指定されると、拡張子が自動付与される
                 saveFileDialog1.OverwritePrompt = true;
-                saveFileDialog1.InitialDirectory = player.FilePath[0];
+                saveFileDialog1.InitialDirectory = Path.GetDirectoryName(player.FilePath[0]);
                 saveFileDialog1.FileName = FileNameFormatted;
 
                 var trackMap = trackBarPlayPosition.Value;
@@ -697,6 +701,7 @@ namespace MPlayer_FormVer
                         // Resume playback
                         player.Pause(); // Currently this uses pause as start 
                     }
+                    image.Dispose();
                     return (false);
                 }
 
@@ -746,7 +751,7 @@ namespace MPlayer_FormVer
                 Exif.AddTag(image, exifProperty, Exif.ID.EXIF_VER, isoLatin1.GetBytes("0210"));
 
                 // [Recorded Time]
-                Exif.AddTag(image, exifProperty, Exif.ID.RECORD_DATE, isoLatin1.GetBytes(et.ToString("yyyy:MM:dd HH:mm:ss\x0")));
+                Exif.AddTag(image, exifProperty, Exif.ID.RECORD_DATE, isoLatin1.GetBytes(et.ToString("yyyy:MM:dd HH:mm:ss\x0", CultureInfo.InvariantCulture)));
 
                 //Add GPS information of EXIF to JPEG
                 Exif.AddTag(image, exifProperty, Exif.ID.GPS_VER, new byte[] { 2, 0, 0, 0 });

@@ -102,6 +102,7 @@ namespace MPlayer_FormVer
             Graphics gDpi = Graphics.FromHwnd(this.Handle);
             CurrentDpi = gDpi.DpiY;            // 現在の表示DPIを取得
             FontMulti = 96.00f / CurrentDpi; // 96dpi（100%表示）を基準に拡大率を算出
+            gDpi.Dispose();
             var menuItemList = new List<System.Windows.Forms.ToolStripMenuItem>() {
                 fileMenuItem, settingMenuItem ,languageMenuItem ,speedUnitMenuItem ,helpMenuItem
             };
@@ -216,7 +217,7 @@ namespace MPlayer_FormVer
                     using (Graphics g1 = Graphics.FromImage(bmp1))
                     {
                         g1.DrawImage(Resources.CurrentPos_Gmap, new Rectangle(0, 0, bmp1.Width, bmp1.Height));
-                        for (int i = 0; i < maxDegrees; i++) CurrentMarkers.Add(ImageProcess.GetBase64FromImage(ImageProcess.RotateBmp(bmp1, i * (360f / maxDegrees)), ImageFormat.Png));
+                        for (int i = 0; i < maxDegrees; i++) using (Bitmap rotated = ImageProcess.RotateBmp(bmp1, i * (360f / maxDegrees))) CurrentMarkers.Add(ImageProcess.GetBase64FromImage(rotated, ImageFormat.Png));
                     }
                 }
                 // GPS信頼性低
@@ -225,7 +226,7 @@ namespace MPlayer_FormVer
                     using (Graphics g1 = Graphics.FromImage(bmp1))
                     {
                         g1.DrawImage(Resources.CurrentPos_Gmap_Disable, new Rectangle(0, 0, bmp1.Width, bmp1.Height));
-                        for (int i = 0; i < maxDegrees; i++) CurrentMarkerGmap_Disable.Add(ImageProcess.GetBase64FromImage(ImageProcess.RotateBmp(bmp1, i * (360f / maxDegrees)), ImageFormat.Png));
+                        for (int i = 0; i < maxDegrees; i++) using (Bitmap rotated = ImageProcess.RotateBmp(bmp1, i * (360f / maxDegrees))) CurrentMarkerGmap_Disable.Add(ImageProcess.GetBase64FromImage(rotated, ImageFormat.Png));
                     }
                 }
             }
@@ -385,9 +386,11 @@ namespace MPlayer_FormVer
                 menuStrip.Items.Add(logoBox);
                 using (Graphics g = Graphics.FromImage(logoBoxBmp.Image))
                 {
-                    var bmp = Resources.logo.Clone(new Rectangle(7, 6, 92, 18), Resources.logo.PixelFormat);
+                    var logo = Resources.logo;
+                    var bmp = logo.Clone(new Rectangle(7, 6, 92, 18), logo.PixelFormat);
                     g.DrawImage(bmp, new Rectangle(0, 0, logoBoxBmp.Image.Width, logoBoxBmp.Image.Height));
                     bmp.Dispose();
+                    logo.Dispose();
                 }
             }
             Log.Write("Logo preparetion OK");

@@ -37,6 +37,7 @@ namespace MPlayer_FormVer
                 string keyName = @"SOFTWARE\Microsoft\.NETFramework\v4.0.30319\";
                 Microsoft.Win32.RegistryKey skey = key.CreateSubKey(keyName);
                 skey.SetValue("SchUseStrongCrypto", 1);
+                skey.Close();
             }
             catch (Exception e)
             {
@@ -50,7 +51,6 @@ namespace MPlayer_FormVer
                 try
                 {   // TLS1.0～TLS1.3 を許可したいが、環境によっては未対応の場合がある
                     ServicePointManager.SecurityProtocol =
-                                SecurityProtocolType.Ssl3 |
                                 SecurityProtocolType.Tls |
                                 SecurityProtocolType.Tls11 |
                                 SecurityProtocolType.Tls12 |
@@ -61,7 +61,6 @@ namespace MPlayer_FormVer
                     MainForm.Log.Write("GetUrlFromServer: {0}", e);
                     // TLS1.3 を除く
                     ServicePointManager.SecurityProtocol =
-                                SecurityProtocolType.Ssl3 |
                                 SecurityProtocolType.Tls |
                                 SecurityProtocolType.Tls11 |
                                 SecurityProtocolType.Tls12;
@@ -111,6 +110,7 @@ namespace MPlayer_FormVer
 
                     // DocumentTextの中にhtmlタグが入っており、そのせいでうまく読み込めない場合があるので除去する
                     fileText = brs.DocumentText.Replace("</pre>",string.Empty).Replace("<pre>",string.Empty);
+                    brs.Dispose();
                 }
 
                 string[] lines = fileText.Replace("\r\n", "\n").Replace("\r", "\n").Split('\n');    // 改行コード違いの対策
@@ -845,7 +845,7 @@ namespace MPlayer_FormVer
                 // マウスカーソルが重なったときの処理
                 marker.events.register('mouseover', marker, function(evt)
                {
-                    var str = event.split(',');  // EVENT番号とEVENT内容を分割 (前方がEVENT番号、後方がEVENT内容)
+                    var str = [event.substring(0, event.indexOf(',')), event.substring(event.indexOf(',') + 1)];  // 最初のカンマでEVENT番号とEVENT内容を分割 (前方がEVENT番号、後方がEVENT内容)
                     marker.id = str[0];          // 番号部分をIDとして登録 (「1」など)
  
                     // 直前まで表示されているポップアップがある場合は後始末する                    
@@ -925,7 +925,7 @@ namespace MPlayer_FormVer
                 // マウスカーソルが重なったときの処理
                 marker.events.register('mouseover', marker, function(evt)
                {                   
-                    var str = fileInfo.split(',');  // ファイル番号とファイル内容を分割 (前方がファイル番号、後方がファイル内容)
+                    var str = [fileInfo.substring(0, fileInfo.indexOf(',')), fileInfo.substring(fileInfo.indexOf(',') + 1)];  // 最初のカンマでファイル番号とファイル内容を分割 (前方がファイル番号、後方がファイル内容)
                     marker.id = str[0];             // 番号部分をIDとして登録 (「1」など)
  
                     // 直前まで表示されているポップアップがある場合は後始末する

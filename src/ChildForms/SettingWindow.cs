@@ -282,7 +282,7 @@ namespace MPlayer_FormVer.ChildForms
 
             Action<Control, String> toolTip_set = (Control c, String str) =>
             {
-                ToolTip toolTip = new ToolTip();
+                ToolTip toolTip = new ToolTip(components);
                 toolTip.AutoPopDelay = 10000;
                 toolTip.SetToolTip(c, str);
             };
@@ -714,7 +714,7 @@ namespace MPlayer_FormVer.ChildForms
 
         #region Windows フォーム デザイナーで生成されたコード
 
-        private System.ComponentModel.IContainer components = null;
+        private System.ComponentModel.IContainer components = new System.ComponentModel.Container();
 
         private void InitializeComponent()
         {
@@ -2472,8 +2472,8 @@ namespace MPlayer_FormVer.ChildForms
                             if (exist(PARAM_ID.WIFI_PASS_RESET))
                                 this.WiFiPassReset = getParamByteArray(PARAM_ID.WIFI_PASS_RESET)[0] == 0xFF ? true : false;
 
-                            // 範囲指定してのバージョンとダイアグ取得は行わない drvが使わないので
-                            this.Diagnoctic = getParamByteArray(PARAM_ID.RECORDER_DIAGNOSTIC);
+                            // 範囲指定してのバージョン取得は行わない drvが使わないので。ダイアグはファイルに含まれる時だけ取得する
+                            this.Diagnoctic = dataBytes.Length >= paramDatas[PARAM_ID.RECORDER_DIAGNOSTIC].Addr + paramDatas[PARAM_ID.RECORDER_DIAGNOSTIC].Length ? getParamByteArray(PARAM_ID.RECORDER_DIAGNOSTIC) : null;
                             this.DrvVersion = Encoding.ASCII.GetString(getParamByteArray(PARAM_ID.RECORDER_VERSION)).Replace("\0", string.Empty);
                         }
                     }

@@ -39,6 +39,7 @@ namespace MPlayer_FormVer.Tests
                         Console.SetOut(console);
                         Ui.Click(form, "ButtonShowMap_Click");
                         Assert.True(Ui.Field<Panel>(form, "panelMap").Visible);
+                        Assert.Equal((SecurityProtocolType)0, ServicePointManager.SecurityProtocol & SecurityProtocolType.Ssl3);
                         Ui.Field<FakeTrackBar>(form, "trackBarPlayPosition").Value = 5000;
 
                         var map = Ui.Field<MapWindow>(form, "mapWindow");

@@ -44,6 +44,13 @@ namespace MPlayer_FormVer.Tests
             Assert.Equal(4, param.ParkRecSense);
             Assert.Equal(SettingWindow.Defaults.EventRecSense, param.EventRecSense);
 
+            // a file without the optional diagnostic block: the 256-byte header block alone
+            File.WriteAllBytes(Path.Combine(card, "SYSTEM", "settings.bin"), bytes.Take(256).ToArray());
+            var header = new SettingWindow.SettingParam();
+            Assert.Equal(0, header.Read(card));
+            Assert.Equal(3, header.VideoQuality);
+            Assert.Null(header.Diagnoctic);
+
             bytes[16] ^= 0xFF;
             File.WriteAllBytes(Path.Combine(card, "SYSTEM", "settings.bin"), bytes);
             Assert.Equal(-1, param.Read(card));
