@@ -168,22 +168,22 @@ namespace MPlayer_FormVer
             LoadPage(1);
         }
 
-        public void LoadPage(int loadNew)
+        public void LoadPage(int loadMode)
         {
             if (mapWindow == null || mapWindow.IsDisposed)
             {
                 return;
             }
-            if (!NetworkInterface.GetIsNetworkAvailable() && loadNew != -1)
+            if (!NetworkInterface.GetIsNetworkAvailable() && loadMode != -1)
             {
                 mapWindow.Browser.DocumentText = Maps.CreateBlank();
                 return;
             }
-            if (loadNew == 0)
+            if (loadMode == 0)
             {
                 mapWindow.Browser.Refresh();
             }
-            else if (loadNew == 1)
+            else if (loadMode == 1)
             {
                 mapWindow.Browser.DocumentText = Maps.CreateOpenLayers(new LocationData(DateTime.Now, 139.754813, 35.67773, string.Empty, 0d, 0d, true, true, 99, 0d));
             }
@@ -307,7 +307,7 @@ namespace MPlayer_FormVer
                 }
                 LoadPage(-1);
                 player.Play();
-                WMP_StatusChange(null, null);
+                Player_StatusChange(null, null);
             }
             finally
             {

@@ -258,8 +258,8 @@ namespace MPlayer_FormVer
         {
             if (m.Msg == (int)WM.WM_SHNOTIFY)
             {
-                var wParam = (SHCNE)(uint)(int)m.LParam;
-                switch (wParam)
+                var shellEvent = (SHCNE)(uint)(int)m.LParam;
+                switch (shellEvent)
                 {
                     case SHCNE.SHCNE_MEDIAINSERTED:
                     case SHCNE.SHCNE_MEDIAREMOVED:
@@ -317,8 +317,7 @@ namespace MPlayer_FormVer
                 Recursively = true
             };
 
-            uint result;
-            result = SHChangeNotifyRegister(this.Handle, SHCNF.SHCNF_TYPE,
+            return SHChangeNotifyRegister(this.Handle, SHCNF.SHCNF_TYPE,
                                      (SHCNE.SHCNE_MEDIAINSERTED
 
                                       | SHCNE.SHCNE_MEDIAREMOVED
@@ -327,7 +326,6 @@ namespace MPlayer_FormVer
                                      (uint)WM.WM_SHNOTIFY,
                                      1,
                                      ref ntfEntry);
-            return result;
         }
 
         /// <summary>
@@ -457,11 +455,11 @@ namespace MPlayer_FormVer
         {
             //Keep the enlarged screen inside the player bounds
             //So the range of X, Y will be: 0.5/Multi - 1-0.5/Multi
-            double _rateX = DataTrans.UlBound(rateX, 0.5 / (multiply), 1.0 - 0.5 / (multiply));
-            double _rateY = DataTrans.UlBound(rateY, 0.5 / (multiply), 1.0 - 0.5 / (multiply));
+            double boundedRateX = DataTrans.UlBound(rateX, 0.5 / (multiply), 1.0 - 0.5 / (multiply));
+            double boundedRateY = DataTrans.UlBound(rateY, 0.5 / (multiply), 1.0 - 0.5 / (multiply));
 
-            this.centerRateX = player.CenterRateX = picWindow.CenterRateX = _rateX;
-            this.centerRateY = player.CenterRateY = picWindow.CenterRateY = _rateY;
+            this.centerRateX = player.CenterRateX = picWindow.CenterRateX = boundedRateX;
+            this.centerRateY = player.CenterRateY = picWindow.CenterRateY = boundedRateY;
 
             player.SetDrawPosition();
             picWindow.SetDrawPosition();
@@ -630,9 +628,9 @@ namespace MPlayer_FormVer
             Image image;
 
             // No transparency capture in NEXTSTAGE compatible mode
-            using (var tmp = player.GetPicture(Path.Combine(Application.StartupPath, "ThumCreate.exe")))
+            using (var frame = player.GetPicture(Path.Combine(Application.StartupPath, "ThumCreate.exe")))
             {
-                if (tmp == null)
+                if (frame == null)
                 {
                     if (playState == DsPlayer.VideoPlayer.PLAYSTATE.Playing)
                     {
@@ -642,36 +640,36 @@ namespace MPlayer_FormVer
                 }
                 //Fit the captured picture into the player window size,
                 //keeping the picture's aspect ratio, for generating images to be saved.
-                var pictWidth = Math.Min(panel_MediaPlayer.Width, (int)((double)panel_MediaPlayer.Height * tmp.Width / tmp.Height));
-                var pictHeight = Math.Min(panel_MediaPlayer.Height, (int)((double)panel_MediaPlayer.Width * tmp.Height / tmp.Width));
+                var pictWidth = Math.Min(panel_MediaPlayer.Width, (int)((double)panel_MediaPlayer.Height * frame.Width / frame.Height));
+                var pictHeight = Math.Min(panel_MediaPlayer.Height, (int)((double)panel_MediaPlayer.Width * frame.Height / frame.Width));
                 image = new Bitmap(pictWidth, pictHeight);
 
                 // Resize and copt picture to image with correct size/AR ratio
                 using (var g = Graphics.FromImage(image))
                 {
-                    g.DrawImage(tmp, new Rectangle(0, 0, pictWidth, pictHeight), new Rectangle(0, 0, tmp.Width, tmp.Height), GraphicsUnit.Pixel);
+                    g.DrawImage(frame, new Rectangle(0, 0, pictWidth, pictHeight), new Rectangle(0, 0, frame.Width, frame.Height), GraphicsUnit.Pixel);
                 }
             }
 
 
 
             // Generate prompt to save the capture picture
-            DateTime st, et;
+            DateTime startTime, frameTime;
             //If is Rear -1 second than Front
             if (!dcfLists.Videos.ContainsKey(player.FilePath[0]))
             {
-                st = System.IO.File.GetLastWriteTime(player.FilePath[0]);
+                startTime = System.IO.File.GetLastWriteTime(player.FilePath[0]);
                 //change to the video start time, player PlayPosition = Date time - Start Date time
-                st = st.AddSeconds(-player.MediaLength);
-                et = st.AddSeconds(player.PlayPosition);
+                startTime = startTime.AddSeconds(-player.MediaLength);
+                frameTime = startTime.AddSeconds(player.PlayPosition);
             }
             else
             {
-                st = dcfLists.Videos[player.FilePath[0]].FileDate;
-                et = st.AddSeconds(player.PlayPosition);
+                startTime = dcfLists.Videos[player.FilePath[0]].FileDate;
+                frameTime = startTime.AddSeconds(player.PlayPosition);
             }
 
-            string FileNameFormatted = et.ToString(Instance.DTFmtFile, System.Threading.Thread.CurrentThread.CurrentUICulture);
+            string FileNameFormatted = frameTime.ToString(Instance.DTFmtFile, System.Threading.Thread.CurrentThread.CurrentUICulture);
 
             // File.[Illegal chars]
             // https://learn.microsoft.com/en-us/windows/win32/fileio/naming-a-file
@@ -691,7 +689,7 @@ namespace MPlayer_FormVer
                 saveFileDialog1.InitialDirectory = Path.GetDirectoryName(player.FilePath[0]);
                 saveFileDialog1.FileName = FileNameFormatted;
 
-                var trackMap = trackBarPlayPosition.Value;
+                var trackBarValue = trackBarPlayPosition.Value;
 
                 if (saveFileDialog1.ShowDialog() == DialogResult.Cancel)
                 {
@@ -706,16 +704,7 @@ namespace MPlayer_FormVer
                 }
 
                 // Include EXIF data in the saved picture file
-                System.Drawing.Imaging.PropertyItem exifProperty;
-                using (Bitmap jpg = new Bitmap(1, 1))
-                using (MemoryStream stream = new MemoryStream())
-                {
-                    jpg.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);
-                    stream.Seek(0, SeekOrigin.Begin);
-                    {
-                        exifProperty = (System.Drawing.Imaging.PropertyItem)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(System.Drawing.Imaging.PropertyItem));
-                    }
-                }
+                var exifProperty = (System.Drawing.Imaging.PropertyItem)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(System.Drawing.Imaging.PropertyItem));
 
                 // EXIFの緯度経度
                 int mapIndex = 0, chartIndex = 0;
@@ -724,7 +713,7 @@ namespace MPlayer_FormVer
                 // 地図データがあって、指定した位置にデータがある場合は、EXIFに緯度経度情報を付加する
                 if (locationData.Count() > 0)
                 {
-                    mapIndex = (int)(trackMap / GetCEDInterval(mediaLength, locationData.Count()));
+                    mapIndex = (int)(trackBarValue / GetCEDInterval(mediaLength, locationData.Count()));
                 }
                 if (locationData.Count() > mapIndex)
                 {
@@ -736,51 +725,51 @@ namespace MPlayer_FormVer
                 // EXIFにセンサー情報を付加する
                 if (chartData.Count() > 0)
                 {
-                    chartIndex = (int)(trackMap / GetCEDInterval(mediaLength, chartData.Count()));
+                    chartIndex = (int)(trackBarValue / GetCEDInterval(mediaLength, chartData.Count()));
                 }
                 if (chartData.Count() > chartIndex)
                 {
                     speed = chartData[chartIndex].Speed;
                 }
 
-                var isoLatin1 = Encoding.ASCII;
-                Exif.AddTag(image, exifProperty, Exif.ID.MANUFACTURER, isoLatin1.GetBytes("DormeLia\x0"));
-                Exif.AddTag(image, exifProperty, Exif.ID.SOFTWARE, isoLatin1.GetBytes(Properties.Resources.STRING_APPNAME + "\x0"));
+                var ascii = Encoding.ASCII;
+                Exif.AddTag(image, exifProperty, Exif.ID.MANUFACTURER, ascii.GetBytes("DormeLia\x0"));
+                Exif.AddTag(image, exifProperty, Exif.ID.SOFTWARE, ascii.GetBytes(Properties.Resources.STRING_APPNAME + "\x0"));
 
                 // Exif backed to version 2.1. 
-                Exif.AddTag(image, exifProperty, Exif.ID.EXIF_VER, isoLatin1.GetBytes("0210"));
+                Exif.AddTag(image, exifProperty, Exif.ID.EXIF_VER, ascii.GetBytes("0210"));
 
                 // [Recorded Time]
-                Exif.AddTag(image, exifProperty, Exif.ID.RECORD_DATE, isoLatin1.GetBytes(et.ToString("yyyy:MM:dd HH:mm:ss\x0", CultureInfo.InvariantCulture)));
+                Exif.AddTag(image, exifProperty, Exif.ID.RECORD_DATE, ascii.GetBytes(frameTime.ToString("yyyy:MM:dd HH:mm:ss\x0", CultureInfo.InvariantCulture)));
 
                 //Add GPS information of EXIF to JPEG
                 Exif.AddTag(image, exifProperty, Exif.ID.GPS_VER, new byte[] { 2, 0, 0, 0 });
                 if (Maps.IsInRange(longitude, latitude))
                 {
                     // [南北緯]
-                    Exif.AddTag(image, exifProperty, Exif.ID.LAT_NorS, latitude >= 0 ? isoLatin1.GetBytes("N\x0") : isoLatin1.GetBytes("S\x0"));
+                    Exif.AddTag(image, exifProperty, Exif.ID.LAT_NorS, latitude >= 0 ? ascii.GetBytes("N\x0") : ascii.GetBytes("S\x0"));
                     Exif.AddTag(image, exifProperty, Exif.ID.LATITUDE, DataTrans.Degree2DmsRational(latitude));
                     // [東西緯]
-                    Exif.AddTag(image, exifProperty, Exif.ID.LNG_EorW, longitude >= 0 ? isoLatin1.GetBytes("E\x0") : isoLatin1.GetBytes("W\x0"));
+                    Exif.AddTag(image, exifProperty, Exif.ID.LNG_EorW, longitude >= 0 ? ascii.GetBytes("E\x0") : ascii.GetBytes("W\x0"));
                     Exif.AddTag(image, exifProperty, Exif.ID.LONGITUDE, DataTrans.Degree2DmsRational(longitude));
                 }
 
                 // [速度]
                 if (speed >= 0)
                 {
-                    Exif.AddTag(image, exifProperty, Exif.ID.SPEED_UNIT, isoLatin1.GetBytes(Settings.SpeedUnit ? "M\x0" : "K\x0"));
+                    Exif.AddTag(image, exifProperty, Exif.ID.SPEED_UNIT, ascii.GetBytes(Settings.SpeedUnit ? "M\x0" : "K\x0"));
                     Exif.AddTag(image, exifProperty, Exif.ID.SPEED, DataTrans.GetRational(speed));
                 }
 
                 // [方位][進行方向]
                 if (direction >= 0 && direction < 360)
                 {
-                    Exif.AddTag(image, exifProperty, Exif.ID.DIR_UNIT, isoLatin1.GetBytes("T\x0"));
+                    Exif.AddTag(image, exifProperty, Exif.ID.DIR_UNIT, ascii.GetBytes("T\x0"));
                     Exif.AddTag(image, exifProperty, Exif.ID.DIR, DataTrans.GetRational(direction));
                 }
 
                 // [WGS84]
-                Exif.AddTag(image, exifProperty, Exif.ID.GPSTYPE, isoLatin1.GetBytes("WGS84\x0"));
+                Exif.AddTag(image, exifProperty, Exif.ID.GPSTYPE, ascii.GetBytes("WGS84\x0"));
 
                 if (playState == DsPlayer.VideoPlayer.PLAYSTATE.Playing)
                 {
@@ -821,7 +810,7 @@ namespace MPlayer_FormVer
         /// <summary>
         /// Set the screen of TV Window to full-screen
         /// </summary>
-        private void WMP_DoubleClicked(System.Object sender, System.EventArgs e)
+        private void Player_DoubleClicked(System.Object sender, System.EventArgs e)
         {
             player.FullScreen = !player.FullScreen;
         }
@@ -829,7 +818,7 @@ namespace MPlayer_FormVer
         /// <summary>
         /// メディアが変更された場合に呼び出される
         /// </summary>
-        private void WMP_MediaChange(System.Object sender, System.EventArgs e)
+        private void Player_MediaChange(System.Object sender, System.EventArgs e)
         {
             GetMediaLength();
 
@@ -887,7 +876,7 @@ namespace MPlayer_FormVer
         /// <summary>
         /// メディア状態変更イベントが呼び出された場合に呼び出される
         /// </summary>
-        private void WMP_StatusChange(System.Object sender, System.EventArgs e)
+        private void Player_StatusChange(System.Object sender, System.EventArgs e)
         {
             //Player tv window image capture matching position initialization
             player.SetDrawPosition();
@@ -916,10 +905,8 @@ namespace MPlayer_FormVer
                                 break;
                         }
 
-                        string currFile = player.FilePath[0];
-
                         if (playlistWindow != null)
-                            playlistWindow.ChangeVideoSelection(currFile);
+                            playlistWindow.ChangeVideoSelection(player.FilePath[0]);
                     }
                     break;
 

@@ -16,11 +16,6 @@ using MPlayer_FormVer.DataClass;
 using MPlayer_FormVer.Properties;
 using LogWriter = DsPlayer.LogWriter;
 using VIDEOP = DsPlayer.VideoPlayer;
-using LOCATIONDATA = MPlayer_FormVer.DataClass.LocationData;
-using CHARTDATA = MPlayer_FormVer.DataClass.ChartData;
-using markerE = MPlayer_FormVer.Properties.Resources;
-using audioFile = System.String;
-using videoFile = System.String;
 
 namespace MPlayer_FormVer
 {
@@ -43,8 +38,8 @@ namespace MPlayer_FormVer
         private List<LocationDataSet> initLocationDatas;
         private List<LocationDataSet> locationDataList;
         private List<ChartDataSet> chartDataList;
-        private LOCATIONDATA[] locationData;
-        private CHARTDATA[] chartData;
+        private LocationData[] locationData;
+        private ChartData[] chartData;
         private VIDEOP player;
         private PlayListWindow playlistWindow;
         private PictureWindow picWindow;
@@ -84,8 +79,8 @@ namespace MPlayer_FormVer
             initLocationDatas = new List<LocationDataSet>();
             locationDataList = new List<LocationDataSet>();
             chartDataList = new List<ChartDataSet>();
-            locationData = new LOCATIONDATA[0];
-            chartData = new CHARTDATA[0];
+            locationData = new LocationData[0];
+            chartData = new ChartData[0];
             multiply = 1;
             centerRateX = 0.5;
             centerRateY = 0.5;
@@ -267,12 +262,10 @@ namespace MPlayer_FormVer
                 var accelAxisX = chartAccel.ChartAreas[0].AxisX;
                 var speedAxis = chartAccel.ChartAreas[0].AxisY2;
                 var speedAxisX = chartAccel.ChartAreas[0].AxisX2;
-                var leftAxis = chartAccel.ChartAreas[0].AxisY;
-                var rightAxis = chartAccel.ChartAreas[0].AxisY2;
                 accelAxis.LineColor = accelAxisX.LineColor =
                 speedAxis.LineColor = speedAxisX.LineColor =
-                leftAxis.TitleForeColor = rightAxis.TitleForeColor =
-                leftAxis.MajorTickMark.LineColor = rightAxis.MajorTickMark.LineColor = Color.FromArgb(149, 149, 149);
+                accelAxis.TitleForeColor = speedAxis.TitleForeColor =
+                accelAxis.MajorTickMark.LineColor = speedAxis.MajorTickMark.LineColor = Color.FromArgb(149, 149, 149);
                 chartAccel.ChartAreas[0].AxisY.MajorTickMark.Size = chartAccel.ChartAreas[0].AxisY2.MajorTickMark.Size = 0.4f;
                 chartAccel.ChartAreas[0].AxisY.Crossing = chartAccel.ChartAreas[0].AxisY2.Crossing = 0;
                 using (Font f = new Font("Arial", 8.5f * FontMulti) { })
@@ -280,27 +273,25 @@ namespace MPlayer_FormVer
                 chartAccel.ChartAreas[0].AxisY.Title = Resources.STRING_G;
                 chartAccel.ChartAreas[0].AxisY2.Title = Settings.SpeedUnit ? Resources.STRING_SP_MILE : Resources.STRING_SP;
 
-                var leftAxisWithLabelStyle = chartAccel.ChartAreas[0].AxisY;
-                var rightAxisWithLabelStyle = chartAccel.ChartAreas[0].AxisY2;
-                rightAxisWithLabelStyle.TitleAlignment = leftAxisWithLabelStyle.TitleAlignment = StringAlignment.Near;
+                speedAxis.TitleAlignment = accelAxis.TitleAlignment = StringAlignment.Near;
 
                 chartAccel.ChartAreas[0].AxisY.Interval = 0.5;
                 chartAccel.ChartAreas[0].AxisY2.Interval = 20;
 
-                var gyMajorGrid = chartAccel.ChartAreas[0].AxisY.MajorGrid;
+                var accelMajorGrid = chartAccel.ChartAreas[0].AxisY.MajorGrid;
                 var speedMajorGrid = chartAccel.ChartAreas[0].AxisY2.MajorGrid;
                 chartAccel.ChartAreas[0].AxisX.MajorGrid.Enabled =
                 chartAccel.ChartAreas[0].AxisX2.MajorGrid.Enabled =
                 speedMajorGrid.Enabled =
-                gyMajorGrid.Enabled = false;
+                accelMajorGrid.Enabled = false;
                 chartAccel.Series[0].ChartType = chartAccel.Series[1].ChartType =
                 chartAccel.Series[2].ChartType = chartAccel.Series[3].ChartType = SeriesChartType.FastLine;
                 chartAccel.Series[3].YAxisType = AxisType.Secondary;
 
                 var leftAxisLabel = chartAccel.ChartAreas[0].AxisY.LabelStyle;
                 var roghtAxisLabel = chartAccel.ChartAreas[0].AxisY2.LabelStyle;
-                var topAxisLabel = chartAccel.ChartAreas[0].AxisX.LabelStyle;
-                var bottomAxisLabel = chartAccel.ChartAreas[0].AxisX2.LabelStyle;
+                var bottomAxisLabel = chartAccel.ChartAreas[0].AxisX.LabelStyle;
+                var topAxisLabel = chartAccel.ChartAreas[0].AxisX2.LabelStyle;
                 roghtAxisLabel.Enabled = leftAxisLabel.Enabled = true;
                 bottomAxisLabel.Enabled = topAxisLabel.Enabled = false;
                 chartAccel.ChartAreas[0].AxisY.LabelStyle.ForeColor = chartAccel.ChartAreas[0].AxisY2.LabelStyle.ForeColor = Color.FromArgb(149, 149, 149);
@@ -320,10 +311,10 @@ namespace MPlayer_FormVer
                 if (vrenderFront == 0 && vrenderRear == 0)
                     vrenderRear = 30;
                 player = new VIDEOP(panel_MediaPlayer, (LogWriter.OUTPUT_DEST)settings.DebugOut, Path.Combine(AppFilesPath, "DSP.log"), Application.StartupPath, vrenderFront, vrenderRear);
-                player.MediaChanged += new EventHandler(WMP_MediaChange);
-                player.StatusChanged += new EventHandler(WMP_StatusChange);
+                player.MediaChanged += new EventHandler(Player_MediaChange);
+                player.StatusChanged += new EventHandler(Player_StatusChange);
                 player.MediaErrorOccured += new EventHandler(MediaErrorOccured);
-                player.DoubleClicked += new EventHandler(WMP_DoubleClicked);
+                player.DoubleClicked += new EventHandler(Player_DoubleClicked);
                 player.Volume = settings.Volume;
 
                 // 映像表示画面の初期化
@@ -379,16 +370,16 @@ namespace MPlayer_FormVer
 
             // ロゴ挿入
             {
-                var logoBoxBmp = new System.Windows.Forms.PictureBox();
-                logoBoxBmp.Image = new Bitmap(92, 18);
-                var logoBox = new ToolStripControlHost(logoBoxBmp);
-                logoBox.Alignment = ToolStripItemAlignment.Right;
-                menuStrip.Items.Add(logoBox);
-                using (Graphics g = Graphics.FromImage(logoBoxBmp.Image))
+                var logoPictureBox = new System.Windows.Forms.PictureBox();
+                logoPictureBox.Image = new Bitmap(92, 18);
+                var logoHost = new ToolStripControlHost(logoPictureBox);
+                logoHost.Alignment = ToolStripItemAlignment.Right;
+                menuStrip.Items.Add(logoHost);
+                using (Graphics g = Graphics.FromImage(logoPictureBox.Image))
                 {
                     var logo = Resources.logo;
                     var bmp = logo.Clone(new Rectangle(7, 6, 92, 18), logo.PixelFormat);
-                    g.DrawImage(bmp, new Rectangle(0, 0, logoBoxBmp.Image.Width, logoBoxBmp.Image.Height));
+                    g.DrawImage(bmp, new Rectangle(0, 0, logoPictureBox.Image.Width, logoPictureBox.Image.Height));
                     bmp.Dispose();
                     logo.Dispose();
                 }
@@ -402,17 +393,14 @@ namespace MPlayer_FormVer
                 menuStrip.Items.Remove(settingMenuItem);
                 fileMenuItem.DropDownItems.Remove(protectMenuItem);
                 fileMenuItem.DropDownItems.Remove(deleteMenuItem);
-                var sepBoxBmp = new System.Windows.Forms.PictureBox();
-                sepBoxBmp.Image = new Bitmap(2, menuStrip.Height - 1);
-                ToolStripControlHost sepBox = new ToolStripControlHost(sepBoxBmp);
-                sepBox.Margin = new Padding(3, 0, 5, 0);
-                menuStrip.Items.Insert(menuStrip.Items.Count - 2, sepBox);
-                using (Graphics g = Graphics.FromImage(sepBoxBmp.Image))
+                var separatorPictureBox = new System.Windows.Forms.PictureBox();
+                separatorPictureBox.Image = new Bitmap(2, menuStrip.Height - 1);
+                ToolStripControlHost separatorHost = new ToolStripControlHost(separatorPictureBox);
+                separatorHost.Margin = new Padding(3, 0, 5, 0);
+                menuStrip.Items.Insert(menuStrip.Items.Count - 2, separatorHost);
+                using (Graphics g = Graphics.FromImage(separatorPictureBox.Image))
                 {
-                    using (Bitmap bmp = new Bitmap(sepBoxBmp.Width, sepBoxBmp.Height))
-                    {
-                        g.DrawImage(Resources.separator, 0, 0, sepBoxBmp.Width, sepBoxBmp.Height);
-                    }
+                    g.DrawImage(Resources.separator, 0, 0, separatorPictureBox.Width, separatorPictureBox.Height);
                 }
             }
             Log.Write("Construction done");
@@ -474,7 +462,7 @@ namespace MPlayer_FormVer
         {
             GetRemovalDrives();
             ChangeScreenSetting(PosALLMenuItem);
-            WMP_StatusChange(null, null);
+            Player_StatusChange(null, null);
         }
 
         private void MainForm_Shown(object sender, EventArgs e)
@@ -937,7 +925,7 @@ namespace MPlayer_FormVer
             picWindow.SetDrawPosition();
             if (player.CurrentIndex >= 0)
             {
-                WMP_MediaChange(null, null);
+                Player_MediaChange(null, null);
             }
         }
 
