@@ -35,19 +35,17 @@ namespace MPlayer_FormVer
         public static bool IsDriveReady(string path_)
         {
             if (String.IsNullOrEmpty(path_)) return false;
-            char signOfDrive = path_.ToUpper()[0];
+            char driveLetter = path_.ToUpper()[0];
             bool isReady = false;
 
-            if (!((signOfDrive >= 'A') && (signOfDrive <= 'Z')))
+            if (!((driveLetter >= 'A') && (driveLetter <= 'Z')))
             {
                 return false;
             }
 
             try
             {
-                DriveInfo dinfo = new DriveInfo(path_);
-
-                isReady = dinfo.IsReady;
+                isReady = new DriveInfo(path_).IsReady;
             }
             catch
             {
@@ -100,16 +98,16 @@ namespace MPlayer_FormVer
 
             try
             {
-                foreach (KeyValuePair<string, DCFInfo> dinfo in frontList)
+                foreach (KeyValuePair<string, DCFInfo> pair in frontList)
                 {
-                    string path = Path.GetDirectoryName(dinfo.Key);
-                    string file = Path.GetFileName(dinfo.Key);
+                    string path = Path.GetDirectoryName(pair.Key);
+                    string file = Path.GetFileName(pair.Key);
                     string folder = Path.GetFileName(path);
 
                     string checkFilePath = Path.Combine(path, @"..\REAR\", folder, file);
                     if (File.Exists(checkFilePath))
                     {
-                        retVal.Add(dinfo.Key, Path.GetFullPath(checkFilePath));
+                        retVal.Add(pair.Key, Path.GetFullPath(checkFilePath));
                     }
                 }
             }
@@ -126,14 +124,14 @@ namespace MPlayer_FormVer
         /// <summary>
         /// 前カメラ動画（DCFInfo型）のファイル群からGPX、NMEAファイルを検索して一覧作成
         /// </summary>
-        /// <param name="dinfo"></param>
+        /// <param name="frontList"></param>
         /// <returns></returns>
-        public List<string> GetInfoFiles(Dictionary<string, DCFInfo> dinfo)
+        public List<string> GetInfoFiles(Dictionary<string, DCFInfo> frontList)
         {
             List<string> infoFiles = new List<string>();
 
             // 情報ファイルが存在する場合のみ
-            foreach (KeyValuePair<string, DCFInfo> pair in dinfo.Where(data => File.Exists(data.Value.InfoFilePath)))
+            foreach (KeyValuePair<string, DCFInfo> pair in frontList.Where(data => File.Exists(data.Value.InfoFilePath)))
             {
                 infoFiles.Add(pair.Value.InfoFilePath);
             }
@@ -176,7 +174,7 @@ namespace MPlayer_FormVer
         /// <returns></returns>
         public string ReplacePath(string filePath_, string sourcDir_, string destiDir_)
         {
-            var newFilePath = Path.GetFullPath(filePath_);
+            var fullPath = Path.GetFullPath(filePath_);
             var source = Path.GetFullPath(sourcDir_);
             var destination = Path.GetFullPath(destiDir_);
 
@@ -190,7 +188,7 @@ namespace MPlayer_FormVer
                 destination += Path.DirectorySeparatorChar;
             }
 
-            return newFilePath.Replace(source, destination);
+            return fullPath.Replace(source, destination);
         }
 
 
@@ -232,21 +230,21 @@ namespace MPlayer_FormVer
         /// <returns></returns>
         private List<DCFInfo> GetFileList(string rootPath_, string folderPattern, string filePattern)
         {
-            List<DCFInfo> dCFInfos = new List<DCFInfo>();
+            List<DCFInfo> dcfInfos = new List<DCFInfo>();
 
             Regex regxFolder = new Regex(folderPattern, RegexOptions.Singleline);
-            Regex regxVideo = new Regex(filePattern, RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            Regex regxFile = new Regex(filePattern, RegexOptions.Singleline | RegexOptions.IgnoreCase);
 
             foreach (var dir in Directory.GetDirectories(rootPath_).Where(d => regxFolder.Match(Path.GetFileName(d)).Length == Path.GetFileName(d).Length))
             {
-                foreach (var file in Directory.GetFiles(dir).Where(d => regxVideo.Match(Path.GetFileName(d)).Length == Path.GetFileName(d).Length))
+                foreach (var file in Directory.GetFiles(dir).Where(d => regxFile.Match(Path.GetFileName(d)).Length == Path.GetFileName(d).Length))
                 {
-                    dCFInfos.Add(new DCFInfo(file));
+                    dcfInfos.Add(new DCFInfo(file));
                 }
             }
 
-            dCFInfos.Sort(DCFInfo.DcfDateSort);
-            return dCFInfos;
+            dcfInfos.Sort(DCFInfo.DcfDateSort);
+            return dcfInfos;
         }
 
         public enum LIST_TARGET

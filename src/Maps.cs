@@ -54,7 +54,7 @@ namespace MPlayer_FormVer
                                 SecurityProtocolType.Tls |
                                 SecurityProtocolType.Tls11 |
                                 SecurityProtocolType.Tls12 |
-                                (SecurityProtocolType)12288;    // TLS1.3
+                                SecurityProtocolType.Tls13;
                 }
                 catch (NotSupportedException e)
                 {
@@ -100,38 +100,38 @@ namespace MPlayer_FormVer
 
                 if (responseFailed)
                 {   // .NetのWebClientが上手く動かない(SecurityProtocol の設定などをする必要がある)時用の処置
-                    WebBrowser brs = new WebBrowser();
-                    brs.Navigate(serverURL_);
+                    WebBrowser browser = new WebBrowser();
+                    browser.Navigate(serverURL_);
 
-                    while ((brs.IsBusy) || (brs.ReadyState != WebBrowserReadyState.Complete))
+                    while ((browser.IsBusy) || (browser.ReadyState != WebBrowserReadyState.Complete))
                     {
                         System.Windows.Forms.Application.DoEvents();
                     }
 
                     // DocumentTextの中にhtmlタグが入っており、そのせいでうまく読み込めない場合があるので除去する
-                    fileText = brs.DocumentText.Replace("</pre>",string.Empty).Replace("<pre>",string.Empty);
-                    brs.Dispose();
+                    fileText = browser.DocumentText.Replace("</pre>",string.Empty).Replace("<pre>",string.Empty);
+                    browser.Dispose();
                 }
 
                 string[] lines = fileText.Replace("\r\n", "\n").Replace("\r", "\n").Split('\n');    // 改行コード違いの対策
 
-                foreach(string tmp_ in lines)
+                foreach(string rawLine in lines)
                 {
-                    string tmp = tmp_.Trim().Trim('\0', '\x9');   // 前後のnull文字を除去する(Webサーバー側がnull終端としていない場合への対策) & Tab (為念)
+                    string line = rawLine.Trim().Trim('\0', '\x9');   // 前後のnull文字を除去する(Webサーバー側がnull終端としていない場合への対策) & Tab (為念)
 
-                    if (tmp.IndexOf(API) == 0)
+                    if (line.IndexOf(API) == 0)
                     {
-                        apiURL_ = tmp.Substring(API.Length);
+                        apiURL_ = line.Substring(API.Length);
                         MainForm.Log.Write("GetUrlFromServer: API={0}", apiURL_);
                     }
-                    else if (tmp.IndexOf(TILE) == 0)
+                    else if (line.IndexOf(TILE) == 0)
                     {
-                        tileURL_ = tmp.Substring(TILE.Length);
+                        tileURL_ = line.Substring(TILE.Length);
                         MainForm.Log.Write("GetUrlFromServer: TILE={0}", tileURL_);
                     }
-                    else if (tmp.IndexOf(COPY) == 0)
+                    else if (line.IndexOf(COPY) == 0)
                     {
-                        copyRightText_ = tmp.Substring(COPY.Length);
+                        copyRightText_ = line.Substring(COPY.Length);
                         MainForm.Log.Write("GetUrlFromServer: COPYRIGHT={0}", copyRightText_);
                     }
                 }
@@ -139,9 +139,8 @@ namespace MPlayer_FormVer
             catch (Exception e)
             {
                 MainForm.Log.Write("GetUrlFromServer: {0}", e);
-                string str = null;
                 copyRightText_ = null;
-                apiURL_ = tileURL_ = str;
+                apiURL_ = tileURL_ = null;
                 return false;
             }
 
@@ -166,7 +165,7 @@ namespace MPlayer_FormVer
 
             // 線を細かくしすぎると、js向けへのパスが渡されなくなるので適当に間引く
             // 続いている緯度・経度が重複する場合も除去する
-            string tmp = string.Empty;
+            string prevLonLat = string.Empty;
             string lon_lat;
             List<string> list = new List<string>();
 
@@ -177,11 +176,11 @@ namespace MPlayer_FormVer
                 {
                     // 緯度と経度を結合する
                     lon_lat = data.Lon.ToString(CultureInfo.InvariantCulture) + "," + data.Lat.ToString(CultureInfo.InvariantCulture);
-                    if (tmp != lon_lat)
+                    if (prevLonLat != lon_lat)
                     {   // 直前の値と同じ場合は追加しない
                         list.Add(lon_lat);
                     }
-                    tmp = lon_lat;
+                    prevLonLat = lon_lat;
                 }               
             }
 
@@ -207,13 +206,13 @@ namespace MPlayer_FormVer
             if (browser.IsDisposed) { return; }
             if (browser.Document == default(HtmlDocument)) { return; }     // Documentが未生成の時は何もしない
 
-            List<string> str = new List<string>();
+            List<string> markers = new List<string>();
 
-            str.AddRange(validMarker);
-            str.AddRange(invalidMarker);
+            markers.AddRange(validMarker);
+            markers.AddRange(invalidMarker);
 
             // 全方角分(有効分と無効分で2倍)のbase64が送られてくる
-            browser.Document.InvokeScript("loadCurrentMarkers", new object[] { string.Join(";", str) });
+            browser.Document.InvokeScript("loadCurrentMarkers", new object[] { string.Join(";", markers) });
         }
 
 
