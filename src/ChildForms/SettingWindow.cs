@@ -80,13 +80,13 @@ namespace MPlayer_FormVer.ChildForms
         {
             InitializeComponent(); 
 
-            List<Control> labels = new List<Control>();
+            List<Control> tabPages = new List<Control>();
     
-            labels.Add(tabPageParkining);
-            labels.Add(tabPageVideo);
-            labels.Add(tabPageSystem);
+            tabPages.Add(tabPageParkining);
+            tabPages.Add(tabPageVideo);
+            tabPages.Add(tabPageSystem);
 
-            foreach (var item in labels)
+            foreach (var item in tabPages)
             {
                 item.Font = new Font(item.Font.Name, (item.Font.Size * MainForm.Instance.FontMulti));
             }
@@ -618,13 +618,13 @@ namespace MPlayer_FormVer.ChildForms
             {
                 Func<List<RadioButton>, int> getIndex = delegate (List<RadioButton> radios)
                 {
-                    var work = radios
+                    var checkedIndices = radios
                         .Select((obj, index) => new { obj, index })
                         .Where((dat) => dat.obj.Checked)
                         .Select((d) => d.index);
-                    if (0 < work.Count())
+                    if (0 < checkedIndices.Count())
                     {
-                        return work.First();
+                        return checkedIndices.First();
                     }
                     else
                         return -1;
@@ -646,7 +646,7 @@ namespace MPlayer_FormVer.ChildForms
                 param.DrvVersion = drvVersion;
                 param.Diagnoctic = diagnoctic;
 
-                return param.SaveSetting(filePath_) == 0 ? true : false;
+                return param.SaveSetting(filePath_) == 0;
             }
             catch
             {
@@ -2470,7 +2470,7 @@ namespace MPlayer_FormVer.ChildForms
                             if (exist(PARAM_ID.GUIDANCE_VOLUME))
                                 this.GuidanceVolume = getParamByteArray(PARAM_ID.GUIDANCE_VOLUME)[0];
                             if (exist(PARAM_ID.WIFI_PASS_RESET))
-                                this.WiFiPassReset = getParamByteArray(PARAM_ID.WIFI_PASS_RESET)[0] == 0xFF ? true : false;
+                                this.WiFiPassReset = getParamByteArray(PARAM_ID.WIFI_PASS_RESET)[0] == 0xFF;
 
                             // 範囲指定してのバージョン取得は行わない drvが使わないので。ダイアグはファイルに含まれる時だけ取得する
                             this.Diagnoctic = dataBytes.Length >= paramDatas[PARAM_ID.RECORDER_DIAGNOSTIC].Addr + paramDatas[PARAM_ID.RECORDER_DIAGNOSTIC].Length ? getParamByteArray(PARAM_ID.RECORDER_DIAGNOSTIC) : null;
