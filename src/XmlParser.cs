@@ -18,7 +18,7 @@ namespace MPlayer_FormVer
             /// <summary>
             /// ログの出力先 (DsPlayer.LogWriter.OUTPUT_DEST)
             /// </summary>
-            public int DebugOut { get; set; } = 1;
+            public int DebugOut { get; set; } = (int)DsPlayer.LogWriter.OUTPUT_DEST.FILE;
             /// <summary>
             /// 地図配信サーバーの URL を記したファイルの URL
             /// </summary>

@@ -143,6 +143,9 @@ namespace System.Windows.Forms.DataVisualization.Charting
     /// </summary>
     public abstract class ChartElement
     {
+        /// <summary>
+        /// 属しているチャート
+        /// </summary>
         internal Chart Chart { get; set; }
     }
 
@@ -193,10 +196,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
             get { return backGradientStyle; }
             set { backGradientStyle = value; Invalidate(); }
         }
-
-        /// <summary>
-        /// 属しているチャート
-        /// </summary>
 
         #endregion
 
@@ -283,10 +282,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public bool IsVisibleInLegend { get; set; } = true;
         public string LegendText { get; set; } = string.Empty;
         public DataPointCollection Points { get; }
-
-        /// <summary>
-        /// 属しているチャート
-        /// </summary>
 
         #endregion
 
